@@ -1,0 +1,10 @@
+namespace Utility.Enums {
+    /// <summary>
+    /// Implicit values run 0 to 2; reordering changes any stored number.
+    /// </summary>
+    public enum CertificateType {
+        CERT_ALL,
+        CERT_SCEP,
+        CERT_GUID
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+/// <summary>
+/// Interaction logic for App.xaml
+/// </summary>
+public partial class MainApplication : Application
+{
+}

@@ -1,0 +1,33 @@
+using System;
+using LoggerdotNET;
+using Utility.Common;
+using Utility.Enums;
+using Utility.Payload;
+
+public sealed class WlanProfileWriter
+{
+    public static int SetProfileEapXml(Guid guidIn, string profileName,
+            string username, string password)
+    {
+        var result = -1;
+        var negotiatedVersion = uint.MinValue;
+        var clientHandle = IntPtr.Zero;
+        try
+        {
+            Win32.WlanOpenHandle(2, IntPtr.Zero, ref negotiatedVersion, ref clientHandle);
+            if (clientHandle != IntPtr.Zero)
+            {
+                string eapp = PayloadHelper.GetEAPXml(profileName, username, password);
+                result = Win32.WlanSetProfileEapXmlUserData(clientHandle, guidIn, profileName, 
+                                SetEapUserDataMode.WLAN_SET_EAPHOST_DATA_ALL_USERS, eapp, IntPtr.Zero);
+                Win32.WlanCloseHandle(clientHandle, IntPtr.Zero);
+            }
+        }
+        catch (Exception e)
+        {
+            Logger.LogException(e);
+        }
+
+        return result;
+    }
+}

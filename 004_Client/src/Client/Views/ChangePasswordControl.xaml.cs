@@ -1,0 +1,70 @@
+using System;
+using System.Windows;
+using UIUtility.Controls;
+using Utility.Common;
+using Utility.Settings;
+
+namespace Client.Views
+{
+    public sealed partial class ChangePasswordControl : UserControlBase
+    {
+        public ChangePasswordControl()
+        {
+            InitializeComponent();
+        }
+
+        private void Save_Click(object sender, RoutedEventArgs e)
+        {
+            string currentPassword = null;
+            try
+            {
+                currentPassword = MD5.DecryptString(MainWindow.mainWindow.Settings.Password, AppConst.PwdKey);
+            }
+            catch (Exception)
+            {
+                currentPassword = MainWindow.mainWindow.Settings.Password;
+            }
+
+            if (CurrentPasswordBox.Password.Equals(currentPassword))
+            {
+                if (NewPasswordBox.Password.Equals(ConfirmPasswordBox.Password))
+                {
+                    if (string.IsNullOrEmpty(NewPasswordBox.Password))
+                    {
+                        MainWindow.mainWindow.Settings.Password = string.Empty;
+                    }
+                    else
+                    {
+                        MainWindow.mainWindow.Settings.Password = MD5.EncryptString(NewPasswordBox.Password, AppConst.PwdKey);
+                    }
+
+                    SettingsHelper.Save(MainWindow.mainWindow.Settings);
+                    MessageBox.Show(StringTable.Lookup(485013714), StringTable.Lookup(485013736), MessageBoxButton.OK, MessageBoxImage.Information);
+                    MainWindow.mainWindow.devicePanel.HidePasswordPanel();
+                }
+                else
+                {
+                    MessageBox.Show(StringTable.Lookup(485013654), AppConst.MsgTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }
+            else
+            {
+                MessageBox.Show(StringTable.Lookup(485013691), AppConst.MsgTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+
+            ClearFields();
+        }
+
+        public void ClearFields()
+        {
+            CurrentPasswordBox.Password = string.Empty;
+            NewPasswordBox.Password = string.Empty;
+            ConfirmPasswordBox.Password = string.Empty;
+        }
+
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            MainWindow.mainWindow.devicePanel.HidePasswordPanel();
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using UIUtility.Controls;
+
+namespace Client.Views
+{
+    /// <summary>
+    /// Interaction logic for CredentialsPanel.xaml
+    /// </summary>
+    public sealed partial class CredentialsPanel : UserControl
+    {
+        private string deviceName;
+        private string AccountID;
+
+        public CredentialsPanel()
+        {
+            InitializeComponent();
+            this.IsVisibleChanged += (sender, e) =>
+            {
+                bool value = false;
+                try
+                {
+                    if (bool.TryParse(e.NewValue.ToString(), out value))
+                    {
+                        string path = userNameBox.Text;
+                        if (!string.IsNullOrWhiteSpace(path))
+                        {
+                            if (!path.StartsWith("https://"))
+                            {
+                                path = string.Format("{0}{1}", "https://", path);
+                            }
+                            userNameBox.Text = path;
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            };
+        }
+
+        public event ExitEventHandler OnExit;
+
+        /// <summary>
+        /// Clears this instance.
+        /// </summary>
+        public void ClearFields()
+        {
+            userNameBox.Clear();
+            passwordBox.Clear();
+        }
+
+        /// <summary>
+        /// Handles the Click event of the AddDevice control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
+        private void AddDevice_Click(object sender, RoutedEventArgs e)
+        {
+            deviceName = userNameBox.Text;
+            AccountID = passwordBox.Text;
+            if (string.IsNullOrWhiteSpace(deviceName) || string.IsNullOrWhiteSpace(AccountID))
+            {
+                System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show((string.IsNullOrWhiteSpace(deviceName)) ? "AddDevice_MessageBoxURL" : "AddDevice_MessageBoxAccountID", "MessageBoxCaption", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                if (result == System.Windows.Forms.DialogResult.Yes)
+                {
+                    MessageRepository.QueueSendMessageJob(deviceName, AccountID);
+                    Toast.ShowToast((MainWindow.mainWindow.IsOnline) ? "SuccessfulSave" : "NoConnection");
+                    Exit();
+                }
+                else if (result == System.Windows.Forms.DialogResult.No)
+                {
+                    result = System.Windows.Forms.DialogResult.Cancel;
+                }
+            }
+            else
+            {
+                MessageRepository.QueueSendMessageJob(deviceName, AccountID);
+                Toast.ShowToast((MainWindow.mainWindow.IsOnline) ? "SuccessfulSave" : "NoConnection");
+                Exit();
+            }
+        }
+
+        /// <summary>
+        /// Exits this instance.
+        /// </summary>
+        private void Exit()
+        {
+            if (OnExit != null)
+            {
+                OnExit(this, null);
+            }
+        }
+
+        /// <summary>
+        /// Handles the MouseDown event of the Exit_Btn control.
+        /// </summary>
+        /// <param name="sender">The source of the event.</param>
+        /// <param name="e">The <see cref="System.Windows.Input.MouseButtonEventArgs"/> instance containing the event data.</param>
+        private void Exit_Btn_MouseDown(object sender, RoutedEventArgs e)
+        {
+            Exit();
+        }
+    }
+}

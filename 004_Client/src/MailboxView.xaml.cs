@@ -1,0 +1,158 @@
+using LoggerdotNET;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SQLiteUtility;
+using UIUtility.Models;
+using System.Windows.Threading;
+using System.Windows;
+using Utility.Common;
+using Utility.Enums;
+using Utility.IPC;
+using Utility.Model;
+using Client.Views;
+
+public sealed class MessageItem : MessageFormatModel
+{
+    private bool isSelectedBool;
+
+    public MessageItem(long Id,string Subject, string Message, string Time, int Unread) : base(Id, Subject, Message, Time, Unread)
+    {
+    }
+    public MessageItem()
+    {
+    }
+
+    public override bool isSelected
+    {
+
+        get
+        {
+            return isSelectedBool;
+        }
+        set
+        {
+            isSelectedBool = value;
+
+            MainWindow.mainWindow.UpdateSelectionView();
+            OnPropertyChanged("isSelected");
+        }
+    }
+
+    
+}
+
+public sealed class MessageRepository
+{
+    public static void UpdateMessageStatus(long id,int unread)
+    {
+        try
+        {
+            DBUtility.ExecuteQueryForUpdate(SQLStatement.UpdateMessageReadState, new string[]
+                {
+                    "Unread",
+                    "Id"
+                }, new string[]
+                {
+                    unread.ToString(),
+                    id.ToString()
+                });
+        }
+        catch (Exception ex)
+        {
+            Logger.LogException(ex);
+        }
+    }
+
+    public static void SaveMessages(List<MessageItem> items)
+    {
+        try
+        {
+            if (items == null)
+            {
+                DBUtility.ExecuteQueryForUpdate(SQLStatement.UpdateMessageReadedAll);
+            }
+            else
+            {
+                IEnumerable<string> ids = items.Select(x => string.Format("{0}", x.Id));
+                string strIds = string.Join(",", ids.ToArray());
+
+                DBUtility.ExecuteQueryForUpdate(string.Format(SQLStatement.UpdateMessageReadedAsync, strIds));
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.LogException(ex);
+        }
+    }
+
+    public static void QueueSendMessageJob(string p, string txtReply)
+    {
+        var nixSettings = MainWindow.mainWindow.Settings;
+        if (nixSettings != null)
+        {
+            var did = nixSettings.DeviceID;
+            var dname = nixSettings.DeviceName;
+            if (!string.IsNullOrWhiteSpace(did) && !string.IsNullOrWhiteSpace(dname))
+            {
+
+                var payload = Utility.Payload.PayloadHelper.GetSendMessageXml(txtReply, p,did,dname);
+
+                if (!string.IsNullOrWhiteSpace(payload))
+                {
+                    //log job 
+                    var job = new JobInfo();
+                    job.jobXml = payload;
+                    job.jobType = JobType.Sending;
+                    job.jobStatus = JobStatus.Pending;
+                    job.jobName = JobName.SendMessage;
+
+                    //send job to service
+                    var isOk = Pipe.AddJob(job);
+                    if (!isOk)
+                    {
+                        var cols = new[] { "jobName", "jobType", "jobXml", "jobStatus", "jobId", StringTable.Lookup(485015317) };
+
+                        var vals = new[] { job.jobName.ToString(), job.jobType.ToString(), job.jobXml, job.jobStatus.ToString(), job.jobId, StringTable.Lookup(485015307) };
+                        DBUtility.ExecuteQueryForUpdate(SQLStatement.InsertJob, cols, vals);
+                    }
+                    
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// 检查未读消息数
+    /// </summary>
+    public static void RefreshUnreadCount()
+    {
+        try
+        {
+            int unReadMsgCount = 0;
+            MainWindow.mainWindow.Dispatcher.Invoke(new Action(() =>
+            {
+                foreach (MessageItem item in MainWindow.mainWindow.Messages)
+                {
+                    if (item.Unread == 1)
+                    {
+                        unReadMsgCount++;
+                    }
+                }
+
+                if (unReadMsgCount > 0)
+                {
+                    MainWindow.mainWindow.mailboxButton.Content = $"You have {unReadMsgCount} unread message[s]";
+                }
+                else
+                {
+                    MainWindow.mainWindow.mailboxButton.Content = "Reload Messages";
+                }
+            }));
+        }
+        catch (Exception ex)
+        {
+            Logger.LogException(ex);
+        }
+    }
+}
