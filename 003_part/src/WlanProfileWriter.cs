@@ -19,7 +19,7 @@ public sealed class WlanProfileWriter
             {
                 string eapp = PayloadHelper.GetEAPXml(profileName, username, password);
                 result = Win32.WlanSetProfileEapXmlUserData(clientHandle, guidIn, profileName, 
-                                SetEapUserDataMode.WLAN_SET_EAPHOST_DATA_ALL_USERS, eapp, IntPtr.Zero);
+                                SetEapUserDataMode.WlanSetEaphostDataAllUsers, eapp, IntPtr.Zero);
                 Win32.WlanCloseHandle(clientHandle, IntPtr.Zero);
             }
         }

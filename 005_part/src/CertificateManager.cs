@@ -17,7 +17,11 @@ public sealed class CertificateManager
         string query = GetCertificateHistoryQuery(certType);
         if (!string.IsNullOrWhiteSpace(query)) // type should be valid
         {
-            var certList = SQLiteUtility.DBUtility.ExecuteQuery(query, revisionIds, taskIds, ReadCertificateHistory) as List<CertificateModel>;
+            string[] revisionParameters = revisionIds.Select((s, i) => "@r" + i).ToArray();
+            string[] taskParameters = taskIds.Select((s, i) => "@t" + i).ToArray();
+            query = query.Replace("@p1", string.Join(",", revisionParameters)).Replace("@p2", string.Join(",", taskParameters));
+            var certList = SQLiteUtility.DBUtility.ExecuteQuery(query, new[] { "@p0" }.Concat(revisionParameters).Concat(taskParameters).ToArray(),
+                new[] { ((int)certType).ToString() }.Concat(revisionIds).Concat(taskIds).ToArray(), ReadCertificateHistory) as List<CertificateModel>;
             if (certList != null && certList.Count > 0)
             {
                 var certsToRemoveUser = certList.Where(m => m.StoreLocation.Equals(StoreLocation.CurrentUser.ToString()));

@@ -22,7 +22,7 @@ public sealed class SystemHelper
         {
             if (!isRead)
             {
-                Notifier.RefreshNotificationBadge(NotificationType.General);
+                Notifier.RefreshNotificationBadge(NotificationType.MESSAGE_RECEIVED);
             }
             Notifier.AddNotification(notificationId, title, message, type, isRead);
         }
@@ -55,7 +55,7 @@ public sealed class SystemHelper
     {
         if (!string.IsNullOrWhiteSpace(jobXml))
         {
-            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.Pending, jobType = JobType.Internal, jobName = JobName.Startup }, false);
+            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.SCHEDULED, jobType = JobType.Internal, jobName = JobName.Startup }, false);
         }
     }
 
@@ -63,7 +63,7 @@ public sealed class SystemHelper
     {
         if (AgentContext.NixSettingsObj.IsApproved)
         {
-            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.Pending, jobType = JobType.Remote, jobName = JobName.Policy }, false);
+            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.SCHEDULED, jobType = JobType.Remote, jobName = JobName.Policy }, false);
         }
     }
 
@@ -71,7 +71,7 @@ public sealed class SystemHelper
     {
         if (AgentContext.NixSettingsObj.IsApproved)
         {
-            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.Pending, jobType = JobType.Remote, jobName = JobName.Update }, false);
+            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.SCHEDULED, jobType = JobType.Remote, jobName = JobName.Update }, false);
         }
     }
 
@@ -79,7 +79,7 @@ public sealed class SystemHelper
     {
         if (AgentContext.NixSettingsObj.IsApproved)
         {
-            JobQueue.AddJob(new JobInfo { jobName = JobName.Reboot, jobStatus = JobStatus.Pending, jobXml = jobXml, jobType = JobType.Remote }, false);
+            JobQueue.AddJob(new JobInfo { jobName = JobName.Reboot, jobStatus = JobStatus.SCHEDULED, jobXml = jobXml, jobType = JobType.Remote }, false);
         }
     }
 
@@ -87,14 +87,14 @@ public sealed class SystemHelper
     {
         if (!string.IsNullOrWhiteSpace(jobXml))
         {
-            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.Pending, jobType = JobType.Internal, jobName = JobName.Initial }, false);
+            JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.SCHEDULED, jobType = JobType.Internal, jobName = JobName.Initial }, false);
         }
     }
 
     public static void QueueTransformedJob(string payload)
     {
         string jobXml = JobPayloadBuilder.Build(payload);
-        JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.Pending, jobType = JobType.Remote, jobName = JobName.Transformed }, false);
+        JobQueue.AddJob(new JobInfo { jobXml = jobXml, jobStatus = JobStatus.SCHEDULED, jobType = JobType.Remote, jobName = JobName.Transformed }, false);
     }
 
     public static void StartDetachedTask(string arguments)

@@ -7,6 +7,7 @@ namespace Utility.Enums
     {
         MachineName,
         MacAddress,
-        Manual
+        Manual,
+        DisplayName
     }
 }

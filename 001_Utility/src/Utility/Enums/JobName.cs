@@ -1,6 +1,6 @@
 namespace Utility.Enums {
     /// <summary>
-    /// Implicit values run 0 to 11; append new names to keep numbers.
+    /// Implicit values run 0 to 17; append new names to keep numbers.
     /// </summary>
     public enum JobName {
         DEVICEINFO,
@@ -14,6 +14,12 @@ namespace Utility.Enums {
         JOBPROGRESSACK,
         JOBDOWNLOADPROGRESSACK,
         INSTALL,
-        OSUPDATESINFO
+        OSUPDATESINFO,
+        Startup,
+        Policy,
+        Update,
+        Reboot,
+        Initial,
+        Transformed
     }
 }

@@ -1,9 +1,12 @@
 namespace Utility.Enums {
     /// <summary>
-    /// Two values only, implicit WINE 0 and MILK 1.
+    /// Implicit values WINE 0, MILK 1, then Sending, Internal and Remote.
     /// </summary>
     public enum JobType {
         WINE,
-        MILK
+        MILK,
+        Sending,
+        Internal,
+        Remote
     }
 }

@@ -8,6 +8,7 @@ namespace Utility.Enums {
         /// </summary>
         MESSAGE_RECEIVED,
         MESSAGE_SENT,
-        SHOW_TOAST
+        SHOW_TOAST,
+        KeyboardLockTried
     }
 }

@@ -100,7 +100,10 @@ namespace Utility.Enums
     {
         Allow,
         Deny,
-        Prompt
+        Prompt,
+        FULL,
+        VIEW,
+        DATA
     }
 
     /// <summary>
