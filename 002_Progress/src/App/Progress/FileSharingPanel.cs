@@ -394,7 +394,8 @@ namespace App.Progress {
 
         /// <summary>
         /// On every network change each item's flag is refreshed. With no current item the queue
-        /// restarts. Otherwise the current item is resumed from the stored server URL.
+        /// restarts. Otherwise the current item is resumed from the stored server URL, with Upload
+        /// (on the dispatcher, as its completion changes the bound list) or Download.
         /// </summary>
         public void OnNetworkAvailabilityChanged(object sender, System.EventArgs e) {
             try {
@@ -413,7 +414,11 @@ namespace App.Progress {
                             UploadFiles();
                         } else {
                             if (!string.IsNullOrWhiteSpace(GetServerPath())) {
-                                Download(GetServerPath(), GetCurrentItem());
+                                if (GetCurrentItem().ToUpload) {
+                                    Dispatcher.BeginInvoke(new Action(() => Upload(GetServerPath(), GetCurrentItem())));
+                                } else {
+                                    Download(GetServerPath(), GetCurrentItem());
+                                }
                             }
                         }
                     } else {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Transfer state of a policy item.
+/// </summary>
+public enum UploadState
+{
+    Completed
+}
