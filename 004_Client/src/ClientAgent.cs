@@ -81,7 +81,7 @@ internal sealed class ClientAgent : IAgent
                     Toast.ShowToast(StringTable.Lookup(485014606));
                     break;
                 }
-            case NotificationType.Plain:
+            case NotificationType.SHOW_TOAST:
                 {
                     Toast.ShowToast(message);
                     break;

@@ -104,8 +104,8 @@ public sealed class MessageRepository
                     var job = new JobInfo();
                     job.jobXml = payload;
                     job.jobType = JobType.Sending;
-                    job.jobStatus = JobStatus.Pending;
-                    job.jobName = JobName.SendMessage;
+                    job.jobStatus = JobStatus.SCHEDULED;
+                    job.jobName = JobName.NIXMESSAGE;
 
                     //send job to service
                     var isOk = Pipe.AddJob(job);
@@ -153,6 +153,49 @@ public sealed class MessageRepository
         catch (Exception ex)
         {
             Logger.LogException(ex);
+        }
+    }
+}
+
+namespace Client.Views
+{
+    /// <summary>
+    /// The mailbox window; it shows MainWindow's Messages and SelectedMessage.
+    /// </summary>
+    public sealed partial class MailboxView : Window
+    {
+        public MailboxView()
+        {
+            InitializeComponent();
+            DataContext = MainWindow.mainWindow;
+        }
+
+        public void ShowSelectedMessage()
+        {
+            messagePanel.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Brings the selection count and the delete bar in step with the list when it changes.
+        /// </summary>
+        public void CheckRefreshButtonState()
+        {
+            MainWindow.mainWindow.UpdateSelectionView();
+        }
+
+        private void Delete_Click(object sender, RoutedEventArgs e)
+        {
+            MainWindow.mainWindow.DeleteSelectedMessages();
+            CheckRefreshButtonState();
+        }
+
+        private void Reply_Click(object sender, RoutedEventArgs e)
+        {
+            if (!string.IsNullOrWhiteSpace(replyTextBox.Text))
+            {
+                MessageRepository.QueueSendMessageJob(MainWindow.mainWindow.Subject, replyTextBox.Text);
+                replyTextBox.Clear();
+            }
         }
     }
 }

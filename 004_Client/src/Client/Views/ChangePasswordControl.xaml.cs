@@ -40,7 +40,7 @@ namespace Client.Views
 
                     SettingsHelper.Save(MainWindow.mainWindow.Settings);
                     MessageBox.Show(StringTable.Lookup(485013714), StringTable.Lookup(485013736), MessageBoxButton.OK, MessageBoxImage.Information);
-                    MainWindow.mainWindow.devicePanel.HidePasswordPanel();
+                    MainWindow.mainWindow.devicePanel.HideImportPanel();
                 }
                 else
                 {
@@ -64,7 +64,7 @@ namespace Client.Views
 
         private void Close_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.mainWindow.devicePanel.HidePasswordPanel();
+            MainWindow.mainWindow.devicePanel.HideImportPanel();
         }
     }
 }

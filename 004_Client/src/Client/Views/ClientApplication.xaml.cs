@@ -67,7 +67,7 @@ namespace Client.Views
                     }
                     else
                     {
-                        existingWindowHandle = Win32.FindWindow(null, "NixMobile API");
+                        existingWindowHandle = Win32.FindWindow(null, "Nix Agent");
                         if (existingWindowHandle == IntPtr.Zero || !Win32.SetForegroundWindow(existingWindowHandle))
                         {
                             // either we couldn't find the other instance or couldn't bring it into foreground

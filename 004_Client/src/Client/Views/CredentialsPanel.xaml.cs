@@ -44,6 +44,15 @@ namespace Client.Views
         public event ExitEventHandler OnExit;
 
         /// <summary>
+        /// Fills the boxes from the settings: the server path and the customer ID.
+        /// </summary>
+        public void LoadSettings()
+        {
+            userNameBox.Text = MainWindow.mainWindow.Settings.ServerPath;
+            passwordBox.Text = MainWindow.mainWindow.Settings.CustomerID;
+        }
+
+        /// <summary>
         /// Clears this instance.
         /// </summary>
         public void ClearFields()

@@ -28,12 +28,12 @@ namespace Client.Views
         private void ResetDeviceId_Click(object sender, RoutedEventArgs e)
         {
             MainWindow.mainWindow.Settings.DeviceID = string.Empty;
-            MainWindow.mainWindow.devicePanel.HideDeviceIdPanel();
+            MainWindow.mainWindow.devicePanel.CloseDeviceIdPanel();
         }
 
         private void Close_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.mainWindow.devicePanel.HideDeviceIdPanel();
+            MainWindow.mainWindow.devicePanel.CloseDeviceIdPanel();
         }
     }
 }

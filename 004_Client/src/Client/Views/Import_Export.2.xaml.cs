@@ -1,4 +1,4 @@
-using Logger.NET;
+using LoggerdotNET;
 using Utility;
 using Utility.Enums;
 using System;

@@ -22,7 +22,7 @@ namespace Client.Views
     {
         #region --Constructors--
 
-        public NixSettingsPage() { InitializeComponent(); }
+        public NixSettingsPage() { InitializeComponent(); deviceIdPanelHost.OnExit += (s, e) => RestoreMainPanel(); }
 
         #endregion
 
@@ -98,6 +98,7 @@ namespace Client.Views
             }
 
             accountEditor.CurrentAccountID = MainWindow.mainWindow.Settings.CustomerID;
+            _currentAccountId = MainWindow.mainWindow.Settings.CustomerID;
             accountEditor.accountIdTextBox.Text = MainWindow.mainWindow.Settings.CustomerID;
             ShowAccountPanel();
         }

@@ -81,7 +81,7 @@ namespace Client.Views
         {
             get
             {
-                ServiceController serviceController = ServiceController.GetServices().Where((service) => { return service.ServiceName.Equals("NixMobileAPIService", StringComparison.InvariantCultureIgnoreCase); }).FirstOrDefault();
+                ServiceController serviceController = ServiceController.GetServices().Where((service) => { return service.ServiceName.Equals(AppConst.NixService, StringComparison.InvariantCultureIgnoreCase); }).FirstOrDefault();
                 bool retVal = false;
                 if (serviceController != null)
                     retVal = serviceController.Status == ServiceControllerStatus.Running;
@@ -343,17 +343,17 @@ namespace Client.Views
                 ConnectionStatus status = Pipe.GetDeviceStatus();
                 switch (status)
                 {
-                    case ConnectionStatus.Online:
+                    case ConnectionStatus.ONLINE:
                         {
                             SetConnectionStatus(true, false);
                             break;
                         }
-                    case ConnectionStatus.Offline:
+                    case ConnectionStatus.OFFLINE:
                         {
                             SetConnectionStatus(false, true);
                             break;
                         }
-                    case ConnectionStatus.BadGateway:
+                    case ConnectionStatus.STOPPED:
                         {
                             SetConnectionStatus(false, false);
                             break;
@@ -581,7 +581,7 @@ namespace Client.Views
                     String Subject = reader.GetValue(2).ToString();
                     String Message = reader.GetValue(3).ToString();
                     int msgIsRead = Convert.ToInt32(reader.GetValue(4).ToString());
-                    MessageItem mailbox = new MessageItem(idstring, Subject, date, Message, msgIsRead);
+                    MessageItem mailbox = new MessageItem(idstring, Subject, Message, date, msgIsRead);
                     if (msgIsRead == 0)
                         mailbox.FontProp = "Bold";
                     else

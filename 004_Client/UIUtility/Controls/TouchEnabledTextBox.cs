@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace UIUtility.Controls
+{
+    public class TouchEnabledTextBox : TextBox
+    {
+    }
+}

@@ -1,0 +1,73 @@
+using System.ComponentModel;
+
+namespace UIUtility.Models
+{
+    /// <summary>
+    /// A mailbox message as the message list shows it; FontProp is the font weight of its row.
+    /// </summary>
+    public class MessageFormatModel : INotifyPropertyChanged
+    {
+        private int unread;
+        private string fontProp;
+
+        public MessageFormatModel()
+        {
+        }
+
+        public MessageFormatModel(long Id, string Subject, string Message, string Time, int Unread)
+        {
+            this.Id = Id;
+            this.Subject = Subject;
+            this.Message = Message;
+            this.Time = Time;
+            this.Unread = Unread;
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public long Id { get; set; }
+
+        public string Subject { get; set; }
+
+        public string Message { get; set; }
+
+        public string Time { get; set; }
+
+        public int Unread
+        {
+            get { return unread; }
+            set
+            {
+                unread = value;
+                OnPropertyChanged(nameof(Unread));
+            }
+        }
+
+        public string FontProp
+        {
+            get { return fontProp; }
+            set
+            {
+                fontProp = value;
+                OnPropertyChanged(nameof(FontProp));
+            }
+        }
+
+        public string SubjectProp
+        {
+            get { return Subject; }
+        }
+
+        public string MessageProp
+        {
+            get { return Message; }
+        }
+
+        public virtual bool isSelected { get; set; }
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
