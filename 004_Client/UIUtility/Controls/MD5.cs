@@ -31,8 +31,6 @@ namespace UIUtility.Controls
             using (var aes = CreateAes(key))
             {
                 byte[] iv = new byte[aes.BlockSize / 8];
-                if (data.Length < iv.Length)
-                    throw new CryptographicException("The cipher text is too short.");
                 Array.Copy(data, iv, iv.Length);
                 aes.IV = iv;
                 using (var decryptor = aes.CreateDecryptor())
