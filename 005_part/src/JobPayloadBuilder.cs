@@ -1,4 +1,5 @@
 using System.Xml.Linq;
+using Utility.Payload;
 
 /// <summary>
 /// Wraps a payload in the XML of a job.
@@ -7,6 +8,6 @@ public sealed class JobPayloadBuilder
 {
     public static string Build(string payload)
     {
-        return new XDeclaration("1.0", "utf-8", null) + new XElement("Job", new XElement("Payload", payload)).ToString(SaveOptions.DisableFormatting);
+        return PayloadHelper.Xml("Job", new XElement("Payload", payload));
     }
 }

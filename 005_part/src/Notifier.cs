@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.ServiceModel;
 using LoggerdotNET;
 using Utility.Common;
 using Utility.Enums;
+using Utility.IPC;
 using Utility.Interfaces;
 using Utility.Settings;
 
@@ -49,16 +49,6 @@ public sealed class Notifier
 
     private static void CallAgent(Action<IAgent> operation)
     {
-        var factory = new ChannelFactory<IAgent>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(AppConst.AgentAddress));
-        try
-        {
-            operation(factory.CreateChannel());
-            factory.Close();
-        }
-        catch (Exception ex)
-        {
-            Logger.LogException(ex);
-            factory.Abort();
-        }
+        Pipe.Call(AppConst.AgentAddress, operation);
     }
 }

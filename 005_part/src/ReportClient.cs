@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using LoggerdotNET;
 using Utility;
 using Utility.Common;
+using Utility.Payload;
 
 /// <summary>
 /// Posts XML to the management server of the settings.
@@ -13,8 +14,8 @@ public sealed class ReportClient
 {
     public static void SendReport(string deviceId, string username, string displayName, string email)
     {
-        Post(new XDeclaration("1.0", "utf-8", null) + new XElement("Report", new XElement("DeviceID", deviceId), new XElement("Username", username),
-            new XElement("DisplayName", displayName), new XElement("Email", email)).ToString(SaveOptions.DisableFormatting));
+        Post(PayloadHelper.Xml("Report", new XElement("DeviceID", deviceId), new XElement("Username", username),
+            new XElement("DisplayName", displayName), new XElement("Email", email)));
     }
 
     /// <summary>

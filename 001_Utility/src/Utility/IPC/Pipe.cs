@@ -19,7 +19,7 @@ namespace Utility.IPC
         public static ConnectionStatus GetDeviceStatus()
         {
             var status = ConnectionStatus.STOPPED;
-            Call(service => status = service.GetDeviceStatus());
+            Call<IService>(AppConst.ServiceAddress, service => status = service.GetDeviceStatus());
             return status;
         }
 
@@ -28,17 +28,20 @@ namespace Utility.IPC
         /// </summary>
         public static bool AddJob(JobInfo job)
         {
-            return Call(service => service.AddJob(job));
+            return Call<IService>(AppConst.ServiceAddress, service => service.AddJob(job));
         }
 
         public static void RefreshSettings()
         {
-            Call(service => service.RefreshSettings());
+            Call<IService>(AppConst.ServiceAddress, service => service.RefreshSettings());
         }
 
-        private static bool Call(Action<IService> operation)
+        /// <summary>
+        /// Calls the operation on the named-pipe endpoint at address; returns whether the call went through.
+        /// </summary>
+        public static bool Call<TContract>(string address, Action<TContract> operation)
         {
-            var factory = new ChannelFactory<IService>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(AppConst.ServiceAddress));
+            var factory = new ChannelFactory<TContract>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(address));
             try
             {
                 operation(factory.CreateChannel());

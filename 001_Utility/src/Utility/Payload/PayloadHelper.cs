@@ -34,7 +34,10 @@ namespace Utility.Payload
                 new XElement("Subject", subject), new XElement("Message", message));
         }
 
-        private static string Xml(string root, params XElement[] elements)
+        /// <summary>
+        /// The XML declaration and the root element holding the given elements.
+        /// </summary>
+        public static string Xml(string root, params XElement[] elements)
         {
             return new XDeclaration("1.0", "utf-8", null) + new XElement(root, elements).ToString(SaveOptions.DisableFormatting);
         }
