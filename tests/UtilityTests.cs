@@ -179,3 +179,13 @@ public class UtilityTests
         Assert.Equal(0L, count);
     }
 }
+
+public class PipeTests
+{
+    [Fact]
+    public void UnreachableServiceReadsAsStopped()
+    {
+        Assert.Equal(ConnectionStatus.STOPPED, Utility.IPC.Pipe.GetDeviceStatus());
+        Assert.False(Utility.IPC.Pipe.AddJob(new JobInfo()));
+    }
+}
