@@ -1,11 +1,11 @@
-using System.ComponentModel;
+using Utility.Model;
 
 namespace UIUtility.Models
 {
     /// <summary>
     /// A mailbox message as the message list shows it; FontProp is the font weight of its row.
     /// </summary>
-    public class MessageFormatModel : INotifyPropertyChanged
+    public class MessageFormatModel : ModelBase
     {
         private int unread;
         private string fontProp;
@@ -22,8 +22,6 @@ namespace UIUtility.Models
             this.Time = Time;
             this.Unread = Unread;
         }
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public long Id { get; set; }
 
@@ -64,10 +62,5 @@ namespace UIUtility.Models
         }
 
         public virtual bool isSelected { get; set; }
-
-        protected void OnPropertyChanged(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
     }
 }
