@@ -69,6 +69,18 @@ public class ServiceTests : IDisposable
     }
 
     [Fact]
+    public void StoredReplyIsSentAndDispatched()
+    {
+        var job = new JobInfo { jobXml = "<m>stored</m>", jobType = JobType.Sending, jobName = JobName.NIXMESSAGE };
+        var cols = new[] { "jobName", "jobType", "jobXml", "jobStatus", "jobId", StringTable.Lookup(485015317) };
+        var vals = new[] { job.jobName.ToString(), job.jobType.ToString(), job.jobXml, job.jobStatus.ToString(), job.jobId, StringTable.Lookup(485015307) };
+        DBUtility.ExecuteQueryForUpdate(SQLStatement.InsertJob, cols, vals);
+        JobQueue.SendStoredJobs();
+        Assert.True(Received("POST / <m>stored</m>"));
+        Assert.Equal(1L, Count("SELECT COUNT(*) FROM JobQueueNix WHERE jobId = @p0 AND jobStatus = 'DISPATCHED'", job.jobId));
+    }
+
+    [Fact]
     public void QueuedJobsAreStoredOnlyWhenAllowed()
     {
         string xml = "<startup>" + Guid.NewGuid() + "</startup>";

@@ -23,6 +23,7 @@ public sealed class AgentContext : ServiceBase
     {
         NixSettingsObj = SettingsHelper.Load() ?? new NixSettings();
         DBUtility.CreateDatabase();
+        JobQueue.SendStoredJobs();
         serviceHost = new System.ServiceModel.ServiceHost(typeof(AgentService));
         serviceHost.AddServiceEndpoint(typeof(IService), new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), AppConst.ServiceAddress);
         serviceHost.Open();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using LoggerdotNET;
 using SQLiteUtility;
 using Utility.Enums;
@@ -28,6 +29,29 @@ public sealed class JobQueue
                 job.jobStatus = JobStatus.DISPATCHED;
                 DBUtility.ExecuteQueryForUpdate(SQLStatement.UpdateJobStatus, new[] { "@jobStatus", "@jobId" }, new[] { job.jobStatus.ToString(), job.jobId });
             }
+        }
+        catch (Exception ex)
+        {
+            Logger.LogException(ex);
+        }
+    }
+
+    /// <summary>
+    /// Sends the Sending jobs that were stored while the service or the server could not be reached.
+    /// </summary>
+    public static void SendStoredJobs()
+    {
+        try
+        {
+            var jobs = (List<JobInfo>)DBUtility.ExecuteQuery(SQLStatement.SelectStoredJobs, new[] { "@jobType", "@jobStatus" },
+                new[] { JobType.Sending.ToString(), JobStatus.SCHEDULED.ToString() }, reader =>
+                {
+                    var stored = new List<JobInfo>();
+                    while (reader.Read())
+                        stored.Add(new JobInfo { jobId = reader["jobId"] as string, jobXml = reader["jobXml"] as string, jobType = JobType.Sending });
+                    return stored;
+                });
+            jobs.ForEach(job => AddJob(job, true));
         }
         catch (Exception ex)
         {

@@ -35,6 +35,8 @@ CREATE TABLE IF NOT EXISTS TimeRemainedNix (Id INTEGER PRIMARY KEY);";
 
         public const string UpdateJobStatus = "UPDATE JobQueueNix SET jobStatus = @jobStatus WHERE jobId = @jobId";
 
+        public const string SelectStoredJobs = "SELECT jobId, jobXml FROM JobQueueNix WHERE jobType = @jobType AND jobStatus = @jobStatus";
+
         public const string DelJobData = "DELETE FROM JobQueueNix WHERE jobStatus = 'DISPATCHED'";
 
         public const string CleanTimeStamp = "DELETE FROM TimeStampNix";
