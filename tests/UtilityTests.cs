@@ -71,6 +71,9 @@ public class UtilityTests
         Assert.Equal(string.Empty, UtilityClass.GetKeyValue(values, "rb", 2));
         Assert.Null(values["re"][0]);
         Assert.Null(UtilityClass.GetKeyValue(values, "missing"));
+        values.Clear();
+        UtilityClass.DomView(values, "<r><b>3</b></r>");
+        Assert.Equal("3", UtilityClass.GetKeyValue(values, "rb", 0));
     }
 
     [Fact]

@@ -317,7 +317,7 @@ namespace Utility
             string driverVersion = null;
 
             try {
-                var query = new ManagementObjectSearcher("Win32_PnPSignedDriver", "SELECT * FROM Win32_PnPSignedDriver WHERE manufacturer = 'Intel'");
+                var query = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver WHERE manufacturer = 'Intel'");
                 using (query) {
                     foreach (var p in query.Get()) {
                         driverVersion = (string)p.GetPropertyValue("driverVersion");
@@ -339,10 +339,9 @@ namespace Utility
             bool result = false;
             ManagementObjectSearcher wmiSearcher = null;
             try {
-                wmiSearcher = new ManagementObjectSearcher("Win32_PnPEntity", @"SELECT Name, DeviceID FROM Win32_PnPEntity WHERE DeviceID LIKE 'PCI%' AND (DeviceID LIKE '%VEN_32%DEV_2898%' OR DeviceID LIKE '%VEN_32%DEV_2899%')");
+                wmiSearcher = new ManagementObjectSearcher(@"SELECT Name, DeviceID FROM Win32_PnPEntity WHERE DeviceID LIKE 'PCI%' AND (DeviceID LIKE '%VEN_32%DEV_2898%' OR DeviceID LIKE '%VEN_32%DEV_2899%')");
                 using (wmiSearcher) {
-                    wmiSearcher.Get();
-                    result = true;
+                    result = wmiSearcher.Get().Count > 0;
                 }
             }
             catch {
@@ -471,8 +470,8 @@ namespace Utility
                 var processorQuery = searchProcedure.Get().GetEnumerator();
                 while (processorQuery.MoveNext()) {
                     ManagementObject queryObj = (ManagementObject)processorQuery.Current;
-                    double width = (byte)queryObj["ScreenWidth"] / 2.54;
-                    double height = (byte)queryObj["ScreenHeight"] / 2.54;
+                    double width = (uint)queryObj["ScreenWidth"] / 2.54;
+                    double height = (uint)queryObj["ScreenHeight"] / 2.54;
 
                     hypotenuse = Math.Round(Math.Sqrt(Math.Pow(height, 2) + Math.Pow(width, 2)), 1);
                     Inches.Add(hypotenuse);
@@ -518,19 +517,18 @@ namespace Utility
         /// </summary>
         public static string GetCurrentUserStringSid() {
             IntPtr sizePtr = IntPtr.Zero;
-            IntPtr tokenHandle;
+            IntPtr tokenHandle = IntPtr.Zero;
+            IntPtr userToken = IntPtr.Zero;
             string sid = string.Empty;
 
             try {
                 uint sessionId = GetActiveSessionId();
 
-                tokenHandle = IntPtr.Zero;
-
-                if (Win32.WTSQueryUserToken(sessionId, out tokenHandle)) {
+                if (Win32.WTSQueryUserToken(sessionId, out userToken)) {
                     int size;
                     var attributes = new Win32.SECURITY_ATTRIBUTES();
 
-                    if (Win32.DuplicateTokenEx(tokenHandle, Win32.GenericAccessRights.MAXIMUM_ALLOWED, ref attributes,
+                    if (Win32.DuplicateTokenEx(userToken, Win32.GenericAccessRights.MAXIMUM_ALLOWED, ref attributes,
                             Win32.SECURITY_IMPERSONATION_LEVEL.SecurityImpersonation,
                             Win32.TOKEN_TYPE.TokenPrimary,
                             out tokenHandle)) {
@@ -546,6 +544,14 @@ namespace Utility
             }
             catch(Exception ex) {
                 Logger.LogException(ex);
+            }
+            finally {
+                if (sizePtr != IntPtr.Zero)
+                    Marshal.FreeHGlobal(sizePtr);
+                if (tokenHandle != IntPtr.Zero)
+                    Win32.CloseHandle(tokenHandle);
+                if (userToken != IntPtr.Zero)
+                    Win32.CloseHandle(userToken);
             }
             return sid;
         }
@@ -713,7 +719,7 @@ namespace Utility
                 return;
             }
 
-            xmlData = xmlData.Substring(xmlData.IndexOf("<?xml version="));
+            xmlData = xmlData.Substring(Math.Max(xmlData.IndexOf("<?xml version="), 0));
             byte[] byteArray = Encoding.UTF8.GetBytes(xmlData);
 
             using (MemoryStream stream = new MemoryStream(byteArray)) {
@@ -957,7 +963,8 @@ namespace Utility
             var result = false;
 
             try {
-                result = ((string)Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion").GetValue("ProductName")).StartsWith("Windows 10");
+                using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+                    result = ((string)key.GetValue("ProductName")).StartsWith("Windows 10");
             }
             catch (Exception ex) {
                 Logger.LogException(ex);
@@ -1006,6 +1013,7 @@ namespace Utility
                         break;
                     }
                 }
+                Win32.WTSFreeMemory(pointer);
             }
 
             return OSConsoleSessionId;
