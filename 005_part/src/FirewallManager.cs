@@ -142,7 +142,7 @@ public sealed class FirewallManager
             using (StreamWriter sw = File.AppendText(filepath))
             {
                 sw.WriteLine(Settings.Utility_GENERATED_BY_NIX);
-                domainNames.ForEach(d => sw.WriteLine(string.Format(@"127.0.0.1       {0}", d.ToString())));
+                domainNames.ForEach(d => sw.WriteLine(string.Format(@"127.0.0.1       {0}", GetDomain(d))));
                 sw.WriteLine(Settings.Utility_ENDOF_GENERATED_BY_NIX);
             }
         }

@@ -107,7 +107,8 @@ public sealed class SystemHelper
                 ProcessStartInfo startInfo = new ProcessStartInfo("cmd.exe", string.Format("{0} \"{1}\"", "/c", arguments));
                 startInfo.UseShellExecute = false;
                 startInfo.CreateNoWindow = true;
-                new Process { StartInfo = startInfo }.Start();
+                using (var process = new Process { StartInfo = startInfo })
+                    process.Start();
             }).Start();
         }
         catch (Exception ex)
