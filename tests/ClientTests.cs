@@ -1,18 +1,15 @@
-using System;
-using Utility.Common;
 using Xunit;
 
 public class ClientTests
 {
     [Fact]
-    public void AdminPasswordDecryptsOnlyWithItsKey()
+    public void AdminPasswordIsStoredAsSaltedHash()
     {
-        string cipher = UIUtility.Controls.MD5.EncryptString("s3cret", AppConst.PwdKey);
-        Assert.DoesNotContain("s3cret", cipher);
-        Assert.Equal("s3cret", UIUtility.Controls.MD5.DecryptString(cipher, AppConst.PwdKey));
-        string wrong;
-        try { wrong = UIUtility.Controls.MD5.DecryptString(cipher, "other key"); }
-        catch (Exception) { wrong = null; }
-        Assert.NotEqual("s3cret", wrong);
+        string stored = UIUtility.Controls.MD5.HashString("s3cret");
+        Assert.DoesNotContain("s3cret", stored);
+        Assert.NotEqual(stored, UIUtility.Controls.MD5.HashString("s3cret"));
+        Assert.True(UIUtility.Controls.MD5.VerifyString("s3cret", stored));
+        Assert.False(UIUtility.Controls.MD5.VerifyString("other", stored));
+        Assert.True(UIUtility.Controls.MD5.VerifyString(string.Empty, string.Empty));
     }
 }

@@ -53,8 +53,7 @@ public sealed class SystemHelper
     {
         try
         {
-            var sc = new ServiceController(AppConst.NixService);
-            if (sc != null)
+            using (var sc = new ServiceController(AppConst.NixService))
             {
                 if (start)
                 {

@@ -1,54 +1,39 @@
 using System;
-using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
-using System.Text;
 
 namespace UIUtility.Controls
 {
     /// <summary>
-    /// Reversible encryption of short texts such as the admin password: AES with a key that is the
-    /// MD5 hash of the given key, a random IV before the cipher text, all in base64.
+    /// One-way storage of short secrets such as the admin password: a random salt and the PBKDF2
+    /// hash of the text, all in base64. A stored value that is no such hash is compared as it is.
     /// </summary>
     public static class MD5
     {
-        public static string EncryptString(string text, string key)
+        private const int SaltSize = 16;
+        private const int HashSize = 32;
+        private const int Iterations = 10000;
+
+        public static string HashString(string text)
         {
-            using (var aes = CreateAes(key))
-            using (var encryptor = aes.CreateEncryptor())
-            using (var stream = new MemoryStream())
+            using (var pbkdf2 = new Rfc2898DeriveBytes(text, SaltSize, Iterations))
             {
-                stream.Write(aes.IV, 0, aes.IV.Length);
-                byte[] plain = Encoding.UTF8.GetBytes(text);
-                byte[] cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
-                stream.Write(cipher, 0, cipher.Length);
-                return Convert.ToBase64String(stream.ToArray());
+                return Convert.ToBase64String(pbkdf2.Salt.Concat(pbkdf2.GetBytes(HashSize)).ToArray());
             }
         }
 
-        public static string DecryptString(string cipher, string key)
+        public static bool VerifyString(string text, string stored)
         {
-            byte[] data = Convert.FromBase64String(cipher);
-            using (var aes = CreateAes(key))
-            {
-                byte[] iv = new byte[aes.BlockSize / 8];
-                Array.Copy(data, iv, iv.Length);
-                aes.IV = iv;
-                using (var decryptor = aes.CreateDecryptor())
-                {
-                    byte[] plain = decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
-                    return Encoding.UTF8.GetString(plain);
-                }
-            }
-        }
+            byte[] data;
+            try { data = Convert.FromBase64String(stored); }
+            catch (FormatException) { data = null; }
+            if (data == null || data.Length != SaltSize + HashSize)
+                return text == stored;
 
-        private static Aes CreateAes(string key)
-        {
-            var aes = Aes.Create();
-            using (var hash = System.Security.Cryptography.MD5.Create())
+            using (var pbkdf2 = new Rfc2898DeriveBytes(text, data.Take(SaltSize).ToArray(), Iterations))
             {
-                aes.Key = hash.ComputeHash(Encoding.UTF8.GetBytes(key));
+                return pbkdf2.GetBytes(HashSize).SequenceEqual(data.Skip(SaltSize));
             }
-            return aes;
         }
     }
 }

@@ -23,7 +23,6 @@ namespace Utility.Common
     {
         public const string NixService = "NixService";
         public const string MsgTitle = "Nix Agent";
-        public const string PwdKey = "NixAgentPwdKey";
         public const string XmlMimeType = "text/xml";
         public const string ServerUrl = "localhost";
         public const int Port = 8080;

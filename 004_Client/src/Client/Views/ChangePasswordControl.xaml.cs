@@ -15,17 +15,7 @@ namespace Client.Views
 
         private void Save_Click(object sender, RoutedEventArgs e)
         {
-            string currentPassword = null;
-            try
-            {
-                currentPassword = MD5.DecryptString(MainWindow.mainWindow.Settings.Password, AppConst.PwdKey);
-            }
-            catch (Exception)
-            {
-                currentPassword = MainWindow.mainWindow.Settings.Password;
-            }
-
-            if (CurrentPasswordBox.Password.Equals(currentPassword))
+            if (MD5.VerifyString(CurrentPasswordBox.Password, MainWindow.mainWindow.Settings.Password))
             {
                 if (NewPasswordBox.Password.Equals(ConfirmPasswordBox.Password))
                 {
@@ -35,7 +25,7 @@ namespace Client.Views
                     }
                     else
                     {
-                        MainWindow.mainWindow.Settings.Password = MD5.EncryptString(NewPasswordBox.Password, AppConst.PwdKey);
+                        MainWindow.mainWindow.Settings.Password = MD5.HashString(NewPasswordBox.Password);
                     }
 
                     SettingsHelper.Save(MainWindow.mainWindow.Settings);

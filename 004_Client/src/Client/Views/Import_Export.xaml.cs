@@ -157,14 +157,14 @@ namespace Client.Views
 
                 bool goodConnection = false;
 
-                request.BeginGetResponse(result =>
+                IAsyncResult pending = request.BeginGetResponse(result =>
                     {
                         try
                         {
                             if(result != null)
                             {
-                                HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(result);
-                                goodConnection = response.StatusCode == HttpStatusCode.OK;
+                                using (HttpWebResponse response = (HttpWebResponse) request.EndGetResponse(result))
+                                    goodConnection = response.StatusCode == HttpStatusCode.OK;
                             }
                         }
                         catch(Exception ex) { Logger.LogException(ex); }
@@ -183,6 +183,7 @@ namespace Client.Views
                         }
                     },
                     null);
+                ThreadPool.RegisterWaitForSingleObject(pending.AsyncWaitHandle, (state, timedOut) => { if (timedOut) request.Abort(); }, null, request.Timeout, true);
             }
             else
             {

@@ -219,7 +219,7 @@ namespace Client.Views
         {
             string file = "vemanix.txt";
             string startupPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
-            string filePath = string.Format(@"{0}{1}", startupPath, file);
+            string filePath = Path.Combine(startupPath, file);
             try
             {
                 if (File.Exists(filePath))
@@ -248,7 +248,7 @@ namespace Client.Views
                 if (msg.isSelected)
                 {
                     int val = NumSelected();
-                    mailboxView.MailboxNumSelected.Content = "SelectedMsgText1" + val + "SelectedMsgText2";
+                    mailboxView.MailboxNumSelected.Content = val + " selected";
                     mailboxView.MailboxSelectLayout.Visibility = Visibility.Visible;
                     hasSelection = true;
                     break;
@@ -499,7 +499,7 @@ namespace Client.Views
         public void DeleteSelectedMessages()
         {
             List<MessageItem> DeleteMessages = Messages.Where((t) => { return t.isSelected; }).ToList();
-            if (DeleteMessages.Count == 0 && SelectedMessage != null)
+            if (DeleteMessages.Count == 0 && SelectedMessage != null && Messages.Contains(SelectedMessage))
                 DeleteMessages.Add(SelectedMessage);
             if (DeleteMessages.Count == Messages.Count)
                 DeleteMessageSession(null);

@@ -22,12 +22,10 @@ namespace Client.Views
         {
             var mw = MainWindow.mainWindow;
 
-            var p = MD5.DecryptString(mw.Settings.Password, Utility.Common.AppConst.PwdKey);
-
             if(!string.IsNullOrEmpty(PasswordInput.Password))
             {
                 //check admin password
-                if (p.Equals(PasswordInput.Password))
+                if (MD5.VerifyString(PasswordInput.Password, mw.Settings.Password))
                 {
                     mw.HideLoginPanel();
 
