@@ -159,8 +159,8 @@ public sealed class SharingPolicyHelper
         }
         else
         {
-            // ParsePolicies can return null here, which leaves subItemsJsonArray null.
-            fileSharingPolicyModel.subItemsJsonArray = SharingPolicyHelper.ParsePolicies(localSharingPolicySav);
+            // A policy that does not parse is taken as an empty one.
+            fileSharingPolicyModel.subItemsJsonArray = SharingPolicyHelper.ParsePolicies(localSharingPolicySav) ?? new ObservableCollection<FileSharingPolicyModel>();
         }
 
         if(isJustSaved)
@@ -242,7 +242,7 @@ public sealed class SharingPolicyHelper
     {
         // Keys are the names of all open elements joined with no separator. Each occurrence
         // appends to its key's list in document order; for example <r><a/><b>1</b></r> gives "ra"
-        // -> [null] and "rb" -> ["1"]. Errors are swallowed, and entries read before the failure
+        // -> [null] and "rb" -> ["1"]. Errors are logged, and entries read before the failure
         // are kept.
         try
         {
@@ -254,7 +254,7 @@ public sealed class SharingPolicyHelper
             setting.IgnoreWhitespace = true;
             // The stream is read from the start, whatever its current position.
             ms.Position = 0;
-            XmlReader reader = XmlReader.Create(ms);
+            XmlReader reader = XmlReader.Create(ms, setting);
             string nodeName = string.Empty;
             string val = string.Empty;
             List<int> nodeLengthList = new List<int>();
@@ -312,8 +312,8 @@ public sealed class SharingPolicyHelper
                     {
 
                         dict[nodeName] = new List<string>();
-                        dict[nodeName].Add(cdataTextVal);
                     }
+                    dict[nodeName].Add(cdataTextVal);
                 }
 
                 if (reader.NodeType == XmlNodeType.EndElement)
@@ -338,7 +338,7 @@ public sealed class SharingPolicyHelper
         }
         catch (Exception e)
         {
-
+            SharingPolicyHelper.LogError(e);
         }
     }
 
@@ -474,7 +474,7 @@ public sealed class SharingPolicyHelper
 
             if (!File.Exists(logfilepath))
             {
-                File.Create(logfilepath);
+                File.Create(logfilepath).Dispose();
             }
 
             Logger.SetFileStoreLogPath(logfilepath);
@@ -588,16 +588,19 @@ public sealed class SharingPolicyHelper
             if (tempObsSharingPolicies.Where(item => item.GUID == nixRootGuid || item.GUID == nixDeviceGuid).FirstOrDefault() == null)
             {
                 // When temp holds neither the root nor the device item, the result is root, then
-                // device, then all temp items. Any other items in rtnSharingPolicies are dropped,
-                // and ref lets the caller's variable take the new collection.
+                // device (each where present), then all temp items. Any other items in
+                // rtnSharingPolicies are dropped, and ref lets the caller's variable take the new
+                // collection.
                 ObservableCollection<FileSharingPolicyModel> result = new ObservableCollection<FileSharingPolicyModel>();
 
                 var rootItem = rtnSharingPolicies.Where(item => item.GUID == nixRootGuid).FirstOrDefault();
 
                 var deviceItem = rtnSharingPolicies.Where(item => item.GUID == nixDeviceGuid).FirstOrDefault();
 
-                result.Add(rootItem);
-                result.Add(deviceItem);
+                if (rootItem != null)
+                    result.Add(rootItem);
+                if (deviceItem != null)
+                    result.Add(deviceItem);
 
                 foreach(FileSharingPolicyModel item in tempObsSharingPolicies)
                 {
@@ -650,7 +653,7 @@ public sealed class SharingPolicyHelper
             // PoliciesByGuid is static and never cleared here, so entries accumulate across calls
             // and the first item seen for a GUID wins. An item whose subItemsJsonArray is null is
             // a leaf. On any exception, such as a null subItemsJsonArray on the node passed in,
-            // the shared map becomes null and null is returned.
+            // the error is logged and the map keeps the entries indexed so far.
             if (!PoliciesByGuid.ContainsKey(rootNode.GUID))
             {
                 PoliciesByGuid.Add(rootNode.GUID, rootNode);
@@ -677,7 +680,7 @@ public sealed class SharingPolicyHelper
         }
         catch (Exception e)
         {
-            PoliciesByGuid = null;
+            SharingPolicyHelper.LogError(e);
         }
 
         return PoliciesByGuid;

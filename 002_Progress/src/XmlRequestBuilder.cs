@@ -99,6 +99,7 @@ public sealed class XmlRequestBuilder
         {
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true;
+            settings.Encoding = new UTF8Encoding(false);
 
             MemoryStream stream = new MemoryStream();
             XmlWriter writer = XmlWriter.Create(stream, settings);

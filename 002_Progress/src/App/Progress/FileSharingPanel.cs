@@ -208,6 +208,8 @@ namespace App.Progress {
                     // error.
                     fileSharingPolicyModel.UpdateUploadStatus(false, true);
                 } catch (System.Exception exception) {
+                    // A source file that cannot be read shows Retry, as a failed upload does.
+                    fileSharingPolicyModel.UpdateUploadStatus(true, true);
                     SharingPolicyHelper.LogError(exception);
                 }
             }
@@ -336,6 +338,8 @@ namespace App.Progress {
                 }
             } catch (Exception ex) {
                 SharingPolicyHelper.LogError(ex);
+            } finally {
+                ((System.Net.WebClient)sender).Dispose();
             }
         }
 
@@ -442,14 +446,15 @@ namespace App.Progress {
             SharingPolicyHelper.LogInfo("CheckNetwork Start");
             bool isAvailable = false;
             try {
-                System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping();
-                var ipAddress = "master.sharehost.example";
-                byte[] buffer = new byte[32];
-                System.Net.NetworkInformation.PingOptions options = new System.Net.NetworkInformation.PingOptions();
-                var reply = ping.Send(ipAddress, 1000, buffer, options);
+                using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping()) {
+                    var ipAddress = "master.sharehost.example";
+                    byte[] buffer = new byte[32];
+                    System.Net.NetworkInformation.PingOptions options = new System.Net.NetworkInformation.PingOptions();
+                    var reply = ping.Send(ipAddress, 1000, buffer, options);
 
-                if (reply.Status == System.Net.NetworkInformation.IPStatus.Success) {
-                    isAvailable = true;
+                    if (reply.Status == System.Net.NetworkInformation.IPStatus.Success) {
+                        isAvailable = true;
+                    }
                 }
             } catch (Exception ex) {
                 SharingPolicyHelper.LogError(ex);
@@ -730,7 +735,7 @@ namespace FileStore.Model {
             Downloading = downloading;
             StatusMsgVisibility = System.Windows.Visibility.Visible;
             RetryButtonVisibility = Visibility.Hidden;
-            OnPropertyChanged("WarningIconVisibility");
+            OnPropertyChanged("StatusMsg");
         }
 
         /// <summary>
@@ -741,7 +746,7 @@ namespace FileStore.Model {
             RetryButtonVisibility = showRetryOption ? Visibility.Visible : System.Windows.Visibility.Hidden;
             StatusMsgVisibility =
                 showRetryOption ? System.Windows.Visibility.Hidden : System.Windows.Visibility.Visible;
-            OnPropertyChanged("WarningIconVisibility");
+            OnPropertyChanged("StatusMsg");
         }
 
         /// <summary>
@@ -759,7 +764,7 @@ namespace FileStore.Model {
 
         public void SetNetworkAvailability(bool isAvailable) {
             IsNetworkAvailable = isAvailable;
-            OnPropertyChanged("WarningIconVisibility");
+            OnPropertyChanged("StatusMsg");
         }
 
         [JsonIgnore]
