@@ -64,21 +64,20 @@ public sealed class CertificateManager
             StoreLocation storeLocation;
             if (model != null && !String.IsNullOrWhiteSpace(model.Data) && Enum.TryParse<StoreLocation>(model.StoreLocation, out storeLocation))
             {
-                using (X509Certificate2 cert = new X509Certificate2(Convert.FromBase64String(model.Data), model.Password))
-                {
-                    if (storeLocation == StoreLocation.CurrentUser) //install in the user's profile
-                    {
-                        //base64 string, password
-                        Notifier.RunPowerShellScripts(model.Data, model.Password, "InstallCertificateCurrentUser");
-                    }
-                    else //install in the machine store
-                    {
-                        UtilityClass.InstallCertificate(model.Data, model.Password, StoreLocation.LocalMachine);
-                    }
+                X509Certificate2 cert = new X509Certificate2(Convert.FromBase64String(model.Data), model.Password, X509KeyStorageFlags.PersistKeySet);
 
-                    //insert to certificates history table
-                    InsertToCertificateHistory(cert.SerialNumber, storeLocation.ToString(), model.scep, model.GUID);
+                if (storeLocation == StoreLocation.CurrentUser) //install in the user's profile
+                {
+                    //base64 string, password
+                    Notifier.RunPowerShellScripts(model.Data, model.Password, "InstallCertificateCurrentUser");
                 }
+                else //install in the machine store
+                {
+                    UtilityClass.InstallCertificate(model.Data, model.Password, StoreLocation.LocalMachine);
+                }
+
+                //insert to certificates history table
+                InsertToCertificateHistory(cert.SerialNumber, storeLocation.ToString(), model.scep, model.GUID);
             }
         }
         catch (Exception ex)
