@@ -1,4 +1,4 @@
-namespace NixAgent2.Properties {
+namespace NixAgent.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]

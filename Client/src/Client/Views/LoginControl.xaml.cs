@@ -9,7 +9,7 @@ using Utility.Settings;
 namespace Client.Views
 {
     /// <summary>
-    /// wucPwd.xaml 的交互逻辑
+    /// LoginControl.xaml 的交互逻辑
     /// </summary>
     public sealed partial class LoginControl : UserControlBase
     {

@@ -10,7 +10,7 @@ using Microsoft.Win32;
 namespace Client.Views
 {
     /// <summary>
-    /// Interaction logic for Import_Export.xaml
+    /// Interaction logic for ImportExportDialog.xaml
     /// </summary>
     public sealed partial class ImportExportDialog : UserControlBase
     {

@@ -16,7 +16,7 @@ using Utility.Settings;
 namespace Client.Views
 {
     /// <summary>
-    /// wucRSPermission.xaml 的交互逻辑
+    /// PermissionSelectionControl.xaml 的交互逻辑
     /// </summary>
     public sealed partial class PermissionSelectionControl : UserControlBase
     {
