@@ -692,8 +692,7 @@ namespace Utility
         public static string GetKeyValue(Dictionary<string, List<string>> DOMArray, string key, int index) {
             try {
                 if (DOMArray.ContainsKey(key) && DOMArray[key].Count > index && DOMArray[key][index] != String.Empty) {
-                    var result = DOMArray[key][index];
-                    return result;
+                    return DOMArray[key][index];
                 }
                 else {
                     var msg = "#PARSE ERROR - " + key + " - CHECK DATA FROM SERVER";
@@ -742,8 +741,7 @@ namespace Utility
                 if (ms.Length <= 2)
                     return;
 
-                XmlReader reader = Domel(ms);
-                r = reader;
+                r = Domel(ms);
 
                 string tmpStr = string.Empty;
                 string str = string.Empty;
@@ -814,10 +812,9 @@ namespace Utility
 
             XmlReaderSettings objReaderSettings = new XmlReaderSettings();
             objReaderSettings.IgnoreWhitespace = true;
-            MemoryStream memdoc = e;
-            memdoc.Position = 0;
+            e.Position = 0;
 
-            return XmlReader.Create(memdoc);
+            return XmlReader.Create(e);
         }
 
         /// <summary>
@@ -941,8 +938,7 @@ namespace Utility
         public static string Base64Decode(string base64String) {
 
             byte[] decodedString = Convert.FromBase64String(base64String);
-            string returnString = UTF8Encoding.UTF8.GetString(decodedString);
-            return returnString;
+            return UTF8Encoding.UTF8.GetString(decodedString);
         }
 
         /// <summary>
@@ -951,8 +947,7 @@ namespace Utility
         /// <param name="text"></param>
         /// <returns></returns>
         public static string Base64Encode(string text) {
-            var returnString = Convert.ToBase64String(UTF8Encoding.UTF8.GetBytes(text));
-            return returnString;
+            return Convert.ToBase64String(UTF8Encoding.UTF8.GetBytes(text));
         }
 
         /// <summary>
@@ -1007,7 +1002,7 @@ namespace Utility
             if (Win32.WTSEnumerateSessions(serverHandle, 0, 1, ref pointer, ref sessionsCount)) {
                 for (int i = 0; i < sessionsCount; i++) {
                     Win32.WTS_SESSION_INFO session = (Win32.WTS_SESSION_INFO)Marshal.PtrToStructure(
-                        (IntPtr)pointer + (i * Marshal.SizeOf(typeof(Win32.WTS_SESSION_INFO))), typeof(Win32.WTS_SESSION_INFO));
+                        pointer + (i * Marshal.SizeOf(typeof(Win32.WTS_SESSION_INFO))), typeof(Win32.WTS_SESSION_INFO));
                     if (session.State == Win32.WTS_CONNECTSTATE_CLASS.WTSActive) {
                         OSConsoleSessionId = session.SessionID;
                         break;
