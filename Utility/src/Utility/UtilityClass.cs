@@ -89,10 +89,10 @@ namespace Utility
 
                 var inputObjects = mc.GetMethodParameters("Rename");
                 inputObjects.SetPropertyValue("Name", deviceName);
-                var inputProperties = mc.InvokeMethod("Rename", inputObjects, null);
+                var outParams = mc.InvokeMethod("Rename", inputObjects, null);
 
-                if (inputProperties != null) {
-                    returnVal = (uint)Convert.ChangeType(inputProperties.Properties["ReturnValue"].Value, typeof(uint));
+                if (outParams != null) {
+                    returnVal = (uint)Convert.ChangeType(outParams.Properties["ReturnValue"].Value, typeof(uint));
                     result = returnVal == 0;
                 }
             }
@@ -111,9 +111,9 @@ namespace Utility
             bool result = false;
 
             try {
-                var partOfDomain = new ManagementObjectSearcher(new SelectQuery("Win32_ComputerSystem"));
-                using (partOfDomain) {
-                    var objects = partOfDomain.Get();
+                var searcher = new ManagementObjectSearcher(new SelectQuery("Win32_ComputerSystem"));
+                using (searcher) {
+                    var objects = searcher.Get();
                     foreach (var o in objects) {
                         result = (bool)o.GetPropertyValue("PartOfDomain");
                     }
@@ -376,10 +376,10 @@ namespace Utility
         /// <summary>
         /// Get the Process User name based on process token
         /// </summary>
-        /// <param name="processToken"></param>
+        /// <param name="processHandle"></param>
         /// <param name="userName"></param>
         /// <returns></returns>
-        public static bool GetProcessUsername(IntPtr processToken, out string userName) {
+        public static bool GetProcessUsername(IntPtr processHandle, out string userName) {
             IntPtr ptrInfo = Marshal.AllocHGlobal(256);
             bool result = false;
             IntPtr tokenHandle;
@@ -390,7 +390,7 @@ namespace Utility
             try {
                 tokenHandle = IntPtr.Zero;
                 returnLength = 256;
-                if (Win32.OpenProcessToken(processToken, Constants.TOKEN_QUERY, ref tokenHandle)) {
+                if (Win32.OpenProcessToken(processHandle, Constants.TOKEN_QUERY, ref tokenHandle)) {
                     if (Win32.GetTokenInformation(tokenHandle, Win32.TOKEN_INFORMATION_CLASS.TokenUser, ptrInfo, returnLength, ref returnLength)) {
                         var tokenUser = (Win32.TOKEN_USER)Marshal.PtrToStructure(ptrInfo, typeof(Win32.TOKEN_USER));
                         result = TryGetSidName(tokenUser.User.Sid, out userName, out domainAccount);
@@ -516,7 +516,7 @@ namespace Utility
         /// Gets the current console session's user name's SID.
         /// </summary>
         public static string GetCurrentUserStringSid() {
-            IntPtr sizePtr = IntPtr.Zero;
+            IntPtr tokenInformation = IntPtr.Zero;
             IntPtr tokenHandle = IntPtr.Zero;
             IntPtr userToken = IntPtr.Zero;
             string sid = string.Empty;
@@ -532,11 +532,11 @@ namespace Utility
                             Win32.SECURITY_IMPERSONATION_LEVEL.SecurityImpersonation,
                             Win32.TOKEN_TYPE.TokenPrimary,
                             out tokenHandle)) {
-                        sizePtr = Marshal.AllocHGlobal(256);
+                        tokenInformation = Marshal.AllocHGlobal(256);
                         size = 256;
 
-                        if (Win32.GetTokenInformation(tokenHandle, Win32.TOKEN_INFORMATION_CLASS.TokenUser, sizePtr, size, ref size)) {
-                            var tokenUser = (Win32.TOKEN_USER)Marshal.PtrToStructure(sizePtr, typeof(Win32.TOKEN_USER));
+                        if (Win32.GetTokenInformation(tokenHandle, Win32.TOKEN_INFORMATION_CLASS.TokenUser, tokenInformation, size, ref size)) {
+                            var tokenUser = (Win32.TOKEN_USER)Marshal.PtrToStructure(tokenInformation, typeof(Win32.TOKEN_USER));
                             Win32.ConvertSidToStringSid(tokenUser.User.Sid, out sid);
                         }
                     }
@@ -546,8 +546,8 @@ namespace Utility
                 Logger.LogException(ex);
             }
             finally {
-                if (sizePtr != IntPtr.Zero)
-                    Marshal.FreeHGlobal(sizePtr);
+                if (tokenInformation != IntPtr.Zero)
+                    Marshal.FreeHGlobal(tokenInformation);
                 if (tokenHandle != IntPtr.Zero)
                     Win32.CloseHandle(tokenHandle);
                 if (userToken != IntPtr.Zero)
@@ -741,7 +741,7 @@ namespace Utility
                 if (ms.Length <= 2)
                     return;
 
-                r = Domel(ms);
+                r = CreateXmlReader(ms);
 
                 string tmpStr = string.Empty;
                 string str = string.Empty;
@@ -806,15 +806,15 @@ namespace Utility
         /// <summary>
         /// Create the XmlReader object and return the object to caller 
         /// </summary>
-        /// <param name="e">Resposne in MemoryStream</param>
+        /// <param name="stream">Resposne in MemoryStream</param>
         /// <returns></returns>
-        private static XmlReader Domel(MemoryStream e) {
+        private static XmlReader CreateXmlReader(MemoryStream stream) {
 
             XmlReaderSettings objReaderSettings = new XmlReaderSettings();
             objReaderSettings.IgnoreWhitespace = true;
-            e.Position = 0;
+            stream.Position = 0;
 
-            return XmlReader.Create(e);
+            return XmlReader.Create(stream);
         }
 
         /// <summary>
@@ -937,8 +937,8 @@ namespace Utility
         /// <returns></returns>
         public static string Base64Decode(string base64String) {
 
-            byte[] decodedString = Convert.FromBase64String(base64String);
-            return UTF8Encoding.UTF8.GetString(decodedString);
+            byte[] decodedBytes = Convert.FromBase64String(base64String);
+            return UTF8Encoding.UTF8.GetString(decodedBytes);
         }
 
         /// <summary>
@@ -1210,17 +1210,17 @@ namespace Utility
         /// </summary>
         /// <param name="serviceEnable">if set to <c>true</c> [service enable].</param>
         public static void ChangeServiceMode(bool serviceEnable) {
-            RegistryKey localMachine = null;
+            RegistryKey serviceKey = null;
 
             try {
                 var subKey = @"SYSTEM\CurrentControlSet\services\SureMDM";
 
-                localMachine = Registry.LocalMachine.OpenSubKey(subKey, true);
-                if (localMachine != null) {
+                serviceKey = Registry.LocalMachine.OpenSubKey(subKey, true);
+                if (serviceKey != null) {
                     int value = serviceEnable ? (int)SURE_MDM_SERVICE_START_TYPE.SERVICE_AUTO_START :
                                                 (int)SURE_MDM_SERVICE_START_TYPE.SERVICE_DEMAND_START;
-                    localMachine.SetValue(SURE_MDM_REGISTRY_KEYS.STR_SURE_MDM_SERVICE_START_TYPE, value, RegistryValueKind.DWord);
-                    localMachine.Close();
+                    serviceKey.SetValue(SURE_MDM_REGISTRY_KEYS.STR_SURE_MDM_SERVICE_START_TYPE, value, RegistryValueKind.DWord);
+                    serviceKey.Close();
                 }
             }
             catch (Exception ex) {
@@ -1235,17 +1235,17 @@ namespace Utility
         /// <param name="Password">The password.</param>
         public static void InstallCertificate(string Data, string Password, StoreLocation storeLocation) {
             X509Certificate2 cert = null;
-            X509Store x509CertRoot = null;
+            X509Store store = null;
 
             try {
                 if (!String.IsNullOrWhiteSpace(Data)) {
                     cert = new X509Certificate2(Convert.FromBase64String(Data), Password, X509KeyStorageFlags.PersistKeySet);
                     if (cert != null) {
-                        x509CertRoot = new X509Store(StoreName.My, storeLocation);
-                        if (x509CertRoot != null) {
-                            x509CertRoot.Open(OpenFlags.ReadWrite);
-                            x509CertRoot.Add(cert);
-                            x509CertRoot.Close();
+                        store = new X509Store(StoreName.My, storeLocation);
+                        if (store != null) {
+                            store.Open(OpenFlags.ReadWrite);
+                            store.Add(cert);
+                            store.Close();
                         }
                     }
                 }
