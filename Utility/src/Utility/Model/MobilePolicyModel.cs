@@ -551,7 +551,7 @@ namespace Utility.Model
             get
             {
                 double _limit = 0;
-                long _WarningLimitTypeProp = 0;
+                long _WarningLimitProp = 0;
                 if (!string.IsNullOrWhiteSpace(this.WarningLimit))
                 {
                     double.TryParse(this.WarningLimit, out _limit);                    
@@ -564,7 +564,7 @@ namespace Utility.Model
                         return UtilityClass.ConvertToBytes(_limit, DataUnit.GB);
                     }
                 }
-                return _WarningLimitTypeProp;
+                return _WarningLimitProp;
             }
         }
 
@@ -577,7 +577,7 @@ namespace Utility.Model
             get
             {
                 double _limit = 0;
-                long _ThresholdLimitTypeProp = 0;
+                long _ThresholdLimitProp = 0;
                 if (!string.IsNullOrWhiteSpace(this.ThresholdLimit))
                 {
                     double.TryParse(this.ThresholdLimit, out _limit);                    
@@ -590,7 +590,7 @@ namespace Utility.Model
                         return UtilityClass.ConvertToBytes(_limit, DataUnit.GB);
                     }
                 }                
-                return _ThresholdLimitTypeProp;
+                return _ThresholdLimitProp;
             }
         }
     }
