@@ -109,21 +109,21 @@ public sealed class CertificateManager
 
     static void InsertToCertificateHistory(string serialNumber, string storeLocation, bool scep, string GUID)
     {
-        string[] parameters3 = new string[]
+        string[] parameters = new string[]
                               {
                                   "@SerialNumber",
                                   "@StoreLocation",
                                   "@SCEP",
                                   "@GUID"
                               };
-        string[] parameterValues3 = new string[]
+        string[] parameterValues = new string[]
                               {
                                   serialNumber,
                                   storeLocation,
                                   scep.ToString(),
                                   GUID
                               };
-        SQLiteUtility.DBUtility.ExecuteQueryForUpdate(@"INSERT INTO CertInstallHistoryNix (SerialNumber, StoreLocation, SCEP, GUID) SELECT @SerialNumber, @StoreLocation, @SCEP, @GUID WHERE NOT EXISTS(SELECT * FROM CertInstallHistoryNix WHERE SerialNumber = @SerialNumber AND StoreLocation = @StoreLocation AND SCEP = @SCEP AND GUID = @GUID)", parameters3, parameterValues3);
+        SQLiteUtility.DBUtility.ExecuteQueryForUpdate(@"INSERT INTO CertInstallHistoryNix (SerialNumber, StoreLocation, SCEP, GUID) SELECT @SerialNumber, @StoreLocation, @SCEP, @GUID WHERE NOT EXISTS(SELECT * FROM CertInstallHistoryNix WHERE SerialNumber = @SerialNumber AND StoreLocation = @StoreLocation AND SCEP = @SCEP AND GUID = @GUID)", parameters, parameterValues);
     }
 
     static object ReadCertificateHistory(SQLiteDataReader reader)
