@@ -165,7 +165,7 @@ public sealed class FirewallManager
 
                 if (startIndex != -1 && endIndex != -1)
                 {
-                    string contentToBeReplaced = contents.Substring(startIndex, endIndex - startIndex + 12);
+                    string contentToBeReplaced = contents.Substring(startIndex, endIndex - startIndex + Settings.Utility_ENDOF_GENERATED_BY_NIX.Length);
                     contents = contents.Replace(contentToBeReplaced, string.Empty);
                     File.WriteAllText(filepath, contents);
                 }
