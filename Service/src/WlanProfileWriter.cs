@@ -6,7 +6,7 @@ using Utility.Payload;
 
 public sealed class WlanProfileWriter
 {
-    public static int SetProfileEapXml(Guid guidIn, string profileName,
+    public static int SetProfileEapXml(Guid interfaceGuid, string profileName,
             string username, string password)
     {
         var result = -1;
@@ -17,9 +17,9 @@ public sealed class WlanProfileWriter
             Win32.WlanOpenHandle(2, IntPtr.Zero, ref negotiatedVersion, ref clientHandle);
             if (clientHandle != IntPtr.Zero)
             {
-                string eapp = PayloadHelper.GetEAPXml(profileName, username, password);
-                result = Win32.WlanSetProfileEapXmlUserData(clientHandle, guidIn, profileName, 
-                                SetEapUserDataMode.WlanSetEaphostDataAllUsers, eapp, IntPtr.Zero);
+                string eapXml = PayloadHelper.GetEAPXml(profileName, username, password);
+                result = Win32.WlanSetProfileEapXmlUserData(clientHandle, interfaceGuid, profileName, 
+                                SetEapUserDataMode.WlanSetEaphostDataAllUsers, eapXml, IntPtr.Zero);
                 Win32.WlanCloseHandle(clientHandle, IntPtr.Zero);
             }
         }
