@@ -72,46 +72,46 @@ namespace App.Progress {
         /// CompareExchange returns the newer value and the loop retries.
         /// </summary>
         public void AddPropertyChangedHandler(System.ComponentModel.PropertyChangedEventHandler value) {
-            System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChanged;
-            System.ComponentModel.PropertyChangedEventHandler handler2;
+            System.ComponentModel.PropertyChangedEventHandler current = this.PropertyChanged;
+            System.ComponentModel.PropertyChangedEventHandler expected;
             do {
-                handler2 = handler;
-                System.ComponentModel.PropertyChangedEventHandler value2 = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.PropertyChanged, value2, handler2);
-            } while ((object)handler != (object)handler2);
+                expected = current;
+                System.ComponentModel.PropertyChangedEventHandler updated = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(expected, value);
+                current = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.PropertyChanged, updated, expected);
+            } while ((object)current != (object)expected);
         }
 
         /// <summary>
         /// Same compare-and-swap loop as the add, using Delegate.Remove.
         /// </summary>
         public void RemovePropertyChangedHandler(System.ComponentModel.PropertyChangedEventHandler value) {
-            System.ComponentModel.PropertyChangedEventHandler handler = this.PropertyChanged;
-            System.ComponentModel.PropertyChangedEventHandler handler2;
+            System.ComponentModel.PropertyChangedEventHandler current = this.PropertyChanged;
+            System.ComponentModel.PropertyChangedEventHandler expected;
             do {
-                handler2 = handler;
-                System.ComponentModel.PropertyChangedEventHandler value2 = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.PropertyChanged, value2, handler2);
-            } while ((object)handler != (object)handler2);
+                expected = current;
+                System.ComponentModel.PropertyChangedEventHandler updated = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(expected, value);
+                current = System.Threading.Interlocked.CompareExchange<System.ComponentModel.PropertyChangedEventHandler>(ref this.PropertyChanged, updated, expected);
+            } while ((object)current != (object)expected);
         }
 
         public void AddItemActivatedHandler(System.EventHandler value) {
-            System.EventHandler handler = this.__RetryUpload_Event;
-            System.EventHandler handler2;
+            System.EventHandler current = this.__RetryUpload_Event;
+            System.EventHandler expected;
             do {
-                handler2 = handler;
-                System.EventHandler value2 = (System.EventHandler)System.Delegate.Combine(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.__RetryUpload_Event, value2, handler2);
-            } while ((object)handler != (object)handler2);
+                expected = current;
+                System.EventHandler updated = (System.EventHandler)System.Delegate.Combine(expected, value);
+                current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.__RetryUpload_Event, updated, expected);
+            } while ((object)current != (object)expected);
         }
 
         public void RemoveItemActivatedHandler(System.EventHandler value) {
-            System.EventHandler handler = this.__RetryUpload_Event;
-            System.EventHandler handler2;
+            System.EventHandler current = this.__RetryUpload_Event;
+            System.EventHandler expected;
             do {
-                handler2 = handler;
-                System.EventHandler value2 = (System.EventHandler)System.Delegate.Remove(handler2, value);
-                handler = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.__RetryUpload_Event, value2, handler2);
-            } while ((object)handler != (object)handler2);
+                expected = current;
+                System.EventHandler updated = (System.EventHandler)System.Delegate.Remove(expected, value);
+                current = System.Threading.Interlocked.CompareExchange<System.EventHandler>(ref this.__RetryUpload_Event, updated, expected);
+            } while ((object)current != (object)expected);
         }
 
         /// <summary>
@@ -132,26 +132,26 @@ namespace App.Progress {
         /// </summary>
         private void UserControl_IsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e) {
             if (this.IsVisible) {
-                System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> data;
-                System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> data2 = new System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel>();
-                data = (this.FileList.ItemsSource as System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel>);
+                System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> shownItems;
+                System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> items = new System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel>();
+                shownItems = (this.FileList.ItemsSource as System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel>);
 
-                if ((null != data) && (data.Count > 0)) {
-                    foreach (FileStore.Model.FileSharingPolicyModel data3 in data) {
-                        data2.Add(data3);
+                if ((null != shownItems) && (shownItems.Count > 0)) {
+                    foreach (FileStore.Model.FileSharingPolicyModel shownItem in shownItems) {
+                        items.Add(shownItem);
                     }
                 }
                 if (this.GetPolicyItems() != null && this.GetPolicyItems().Count > 0) {
-                    foreach (FileStore.Model.FileSharingPolicyModel data4 in this.GetPolicyItems()) {
-                        if (data4.isFile && data2.Where(oe => oe == data4).FirstOrDefault() == null)
-                            data2.Add(data4);
+                    foreach (FileStore.Model.FileSharingPolicyModel policyItem in this.GetPolicyItems()) {
+                        if (policyItem.isFile && items.Where(item => item == policyItem).FirstOrDefault() == null)
+                            items.Add(policyItem);
                     }
                 }
-                SetPolicyItems(data2);
+                SetPolicyItems(items);
                 FileList.ItemsSource = this.GetPolicyItems();
                 // The queue starts only when the list was empty before this show. Otherwise a
                 // transfer may already be running and must not be started twice.
-                if ((null == data) || (data.Count == 0)) {
+                if ((null == shownItems) || (shownItems.Count == 0)) {
                     if (IsNetworkReachable()) {
                         UploadFiles();
                     } else {
@@ -197,13 +197,13 @@ namespace App.Progress {
                     // A new client is created on every call, including retries. CancelUpload only
                     // reaches the most recent one.
                     SetUploadClient(new System.Net.WebClient());
-                    Uri URI = new Uri(url);
+                    Uri uri = new Uri(url);
                     byte[] data = System.IO.File.ReadAllBytes(GetCurrentItem().fileSource);
                     GetUploadClient().UploadDataCompleted +=
                     UploadClient_UploadDataCompleted;
                     GetUploadClient().UploadProgressChanged +=
                     UploadClient_UploadProgressChanged;
-                    GetUploadClient().UploadDataAsync(URI, "POST", data);
+                    GetUploadClient().UploadDataAsync(uri, "POST", data);
                     // Marks the item as uploading and hides Retry until completion reports an
                     // error.
                     fileSharingPolicyModel.UpdateUploadStatus(false, true);
@@ -447,10 +447,10 @@ namespace App.Progress {
             bool isAvailable = false;
             try {
                 using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping()) {
-                    var ipAddress = "master.sharehost.example";
+                    var host = "master.sharehost.example";
                     byte[] buffer = new byte[32];
                     System.Net.NetworkInformation.PingOptions options = new System.Net.NetworkInformation.PingOptions();
-                    var reply = ping.Send(ipAddress, 1000, buffer, options);
+                    var reply = ping.Send(host, 1000, buffer, options);
 
                     if (reply.Status == System.Net.NetworkInformation.IPStatus.Success) {
                         isAvailable = true;
