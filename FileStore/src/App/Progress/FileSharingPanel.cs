@@ -7,11 +7,11 @@ namespace App.Progress {
 
     public sealed partial class FileSharingPanel : System.Windows.Controls.UserControl {
         
-        private System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> __FileSharingPolicyModels;
+        private System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> __PolicyItems;
 
-        private FileStore.Model.FileSharingPolicyModel __FileSharingPolicyModel;
+        private FileStore.Model.FileSharingPolicyModel __CurrentItem;
 
-        private string __ServerPath;
+        private string __FileUrl;
 
         private System.Net.HttpWebRequest __FileDownloadRequest;
 
@@ -28,27 +28,27 @@ namespace App.Progress {
         }
 
         internal System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> GetPolicyItems() {
-            return this.__FileSharingPolicyModels;
+            return this.__PolicyItems;
         }
 
         internal void SetPolicyItems(System.Collections.ObjectModel.ObservableCollection<FileStore.Model.FileSharingPolicyModel> value) {
-            this.__FileSharingPolicyModels = value;
+            this.__PolicyItems = value;
         }
 
         private FileStore.Model.FileSharingPolicyModel GetCurrentItem() {
-            return this.__FileSharingPolicyModel;
+            return this.__CurrentItem;
         }
 
         private void SetCurrentItem(FileStore.Model.FileSharingPolicyModel value) {
-            this.__FileSharingPolicyModel = value;
+            this.__CurrentItem = value;
         }
 
-        private string GetServerPath() {
-            return this.__ServerPath;
+        private string GetFileUrl() {
+            return this.__FileUrl;
         }
 
-        private void SetServerPath(string value) {
-            this.__ServerPath = value;
+        private void SetFileUrl(string value) {
+            this.__FileUrl = value;
         }
 
         private System.Net.HttpWebRequest GetDownloadRequest() {
@@ -398,7 +398,7 @@ namespace App.Progress {
 
         /// <summary>
         /// On every network change each item's flag is refreshed. With no current item the queue
-        /// restarts. Otherwise the current item is resumed from the stored server URL, with Upload
+        /// restarts. Otherwise the current item is resumed from the stored file URL, with Upload
         /// (on the dispatcher, as its completion changes the bound list) or Download.
         /// </summary>
         public void OnNetworkAvailabilityChanged(object sender, System.EventArgs e) {
@@ -417,11 +417,11 @@ namespace App.Progress {
                         if (GetCurrentItem() == null) {
                             UploadFiles();
                         } else {
-                            if (!string.IsNullOrWhiteSpace(GetServerPath())) {
+                            if (!string.IsNullOrWhiteSpace(GetFileUrl())) {
                                 if (GetCurrentItem().ToUpload) {
-                                    Dispatcher.BeginInvoke(new Action(() => Upload(GetServerPath(), GetCurrentItem())));
+                                    Dispatcher.BeginInvoke(new Action(() => Upload(GetFileUrl(), GetCurrentItem())));
                                 } else {
-                                    Download(GetServerPath(), GetCurrentItem());
+                                    Download(GetFileUrl(), GetCurrentItem());
                                 }
                             }
                         }
@@ -466,7 +466,7 @@ namespace App.Progress {
         private void RetryButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             // Reuses the URL stored by OnUploadUrlReceived instead of requesting a new one.
             if (GetCurrentItem() != null && IsNetworkReachable()) {
-                Upload(GetServerPath(), GetCurrentItem());
+                Upload(GetFileUrl(), GetCurrentItem());
             }
         }
 
@@ -529,15 +529,15 @@ namespace App.Progress {
         /// </summary>
         private void OnUploadUrlReceived(string url) {
             if (!string.IsNullOrWhiteSpace(url)) {
-                SetServerPath(url);
+                SetFileUrl(url);
                 Upload(url, GetCurrentItem());
             }
         }
 
         private void OnDownloadUrlReceived(string url) {
             if (!string.IsNullOrWhiteSpace(url)) {
-                SetServerPath(url);
-                Download(GetServerPath(), GetCurrentItem());
+                SetFileUrl(url);
+                Download(GetFileUrl(), GetCurrentItem());
             }
         }
     }
