@@ -47,7 +47,7 @@ public partial class MainWindow : Window
                 {
                     if (!string.IsNullOrEmpty(file.GUID) && file.GUID.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && file.GUID.Trim('.', ' ').Length > 0)
                     {
-                        Directory.CreateDirectory(AppDataPaths.DataDirectory + StorageService.StorageService1 + file.GUID);
+                        Directory.CreateDirectory(AppDataPaths.DataDirectory + StorageService.StorageFolder + file.GUID);
                     }
                 }
 

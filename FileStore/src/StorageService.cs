@@ -7,5 +7,5 @@ public sealed class StorageService
     /// The folder between AppDataPaths.DataDirectory and the GUID folder of a file. It starts and
     /// ends with a separator, since DataDirectory has none at its end.
     /// </summary>
-    public static string StorageService1 = "\\Storage\\";
+    public static string StorageFolder = "\\Storage\\";
 }

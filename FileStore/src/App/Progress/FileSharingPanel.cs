@@ -226,10 +226,10 @@ namespace App.Progress {
                 SharingPolicyHelper.LogInfo("Download skipped: invalid file name.");
                 return;
             }
-            // The layout is the data directory, then StorageService1, then a GUID folder, then a
+            // The layout is the data directory, then StorageFolder, then a GUID folder, then a
             // file named by fileExtension. The upload completion builds the same path, so the two
             // must change together.
-            string outputPath = AppDataPaths.DataDirectory + StorageService.StorageService1
+            string outputPath = AppDataPaths.DataDirectory + StorageService.StorageFolder
                 + fileSharingPolicyModel.GUID + System.IO.Path.DirectorySeparatorChar +
                               fileSharingPolicyModel.fileExtension;
             System.IO.FileStream outputStream = null;
@@ -322,7 +322,7 @@ namespace App.Progress {
                         GetPolicyItems().Remove(GetCurrentItem());
                         if (IsPathSegment(GetCurrentItem().GUID) && IsPathSegment(GetCurrentItem().fileExtension)) {
                             string outputPath =
-                            AppDataPaths.DataDirectory + StorageService.StorageService1
+                            AppDataPaths.DataDirectory + StorageService.StorageFolder
                             + GetCurrentItem().GUID + System.IO.Path.DirectorySeparatorChar +
                                 GetCurrentItem().fileExtension;
                             System.IO.File.Copy(GetCurrentItem().fileSource, outputPath, true);
