@@ -7,21 +7,21 @@ using System.Xml.Serialization;
 /// <summary>
 /// Ensure the object(type) is a Reference Type. (class) 
 /// </summary>
-/// <typeparam name="T0"></typeparam>
-internal sealed class XmlFileLoader<T0> where T0:class
+/// <typeparam name="T"></typeparam>
+internal sealed class XmlFileLoader<T> where T:class
 {
     /// <summary>
-    /// The type argument lists extra types for XmlSerializer, such as derived classes; null uses T0
+    /// The extraTypes argument lists extra types for XmlSerializer, such as derived classes; null uses T
     /// alone. A null isolatedFile reads fileName from disk. Read and parse errors are not caught
     /// here.
     /// </summary>
-    internal static T0 ReadFromFile(Type[] type, string fileName, IsolatedStorageFile isolatedFile)
+    internal static T ReadFromFile(Type[] extraTypes, string fileName, IsolatedStorageFile isolatedFile)
     {
-        T0 obj = default(T0);
+        T obj = default(T);
 
         using (TextReader reader = GetStreamReader(isolatedFile, fileName))
         {
-            obj = GetXmlSerializer(type).Deserialize(reader) as T0;
+            obj = GetXmlSerializer(extraTypes).Deserialize(reader) as T;
         }
 
         return obj;
@@ -46,18 +46,18 @@ internal sealed class XmlFileLoader<T0> where T0:class
         return reader;
     }
 
-    private static XmlSerializer GetXmlSerializer(Type[] type)
+    private static XmlSerializer GetXmlSerializer(Type[] extraTypes)
     {
-        Type obj = typeof(T0);
+        Type rootType = typeof(T);
 
         XmlSerializer serializer = null;
-        if (type != null)
+        if (extraTypes != null)
         {
-            serializer = new XmlSerializer(obj, type);
+            serializer = new XmlSerializer(rootType, extraTypes);
         }
         else
         {
-            serializer = new XmlSerializer(obj);
+            serializer = new XmlSerializer(rootType);
         }
 
         return serializer;
