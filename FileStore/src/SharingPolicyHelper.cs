@@ -75,18 +75,18 @@ public sealed class SharingPolicyHelper
     /// Find FileSharingPolicyModel by its GUID.
     /// </summary>
     /// <param name="guid">string type. The GUID to find in sharing policy.</param>
-    /// <param name="fileStoreSharingModelList">FileSharingPolicyModel type. The sharing policy data.</param>
+    /// <param name="rootModel">FileSharingPolicyModel type. The root of the sharing policy data.</param>
     /// <returns>FileStore.Model.FileSharingPolicyModel type. Success: The instance of FileStore.Model.FileSharingPolicyModel type, Failure: null.</returns>
-    public static FileSharingPolicyModel FindByGuid(string guid, FileSharingPolicyModel fileStoreSharingModelList)
+    public static FileSharingPolicyModel FindByGuid(string guid, FileSharingPolicyModel rootModel)
     {
         // A blank GUID returns the given root itself. Otherwise only its descendants are searched,
         // never the root, and a null root throws.
         if(String.IsNullOrWhiteSpace(guid))
         {
-            return fileStoreSharingModelList;
+            return rootModel;
         }
 
-        return FindByGuid(guid, fileStoreSharingModelList.subItemsJsonArray);
+        return FindByGuid(guid, rootModel.subItemsJsonArray);
     }
 
     /// <summary>
@@ -258,7 +258,7 @@ public sealed class SharingPolicyHelper
             string nodeName = string.Empty;
             string val = string.Empty;
             List<int> nodeLengthList = new List<int>();
-            bool isHasTxtValue = false;
+            bool isWithoutText = false;
 
             while (reader.Read())
             {
@@ -281,7 +281,7 @@ public sealed class SharingPolicyHelper
                 {
                     // This stays true until text is read, so an element that closes without text
                     // records null at its end tag.
-                    isHasTxtValue = true;
+                    isWithoutText = true;
                     val = reader.Name;
 
                     nodeName += val;
@@ -290,7 +290,7 @@ public sealed class SharingPolicyHelper
 
                 if (reader.NodeType == XmlNodeType.Text)
                 {
-                    isHasTxtValue = false;
+                    isWithoutText = false;
                     // ReadContentAsString leaves the reader on the next non-text node, usually the
                     // end tag, and the checks below handle it in this same pass. These must stay
                     // separate ifs, not else-ifs, or that end tag would be skipped.
@@ -305,7 +305,7 @@ public sealed class SharingPolicyHelper
 
                 if (reader.NodeType == XmlNodeType.CDATA)
                 {
-                    isHasTxtValue = false;
+                    isWithoutText = false;
                     string cdataTextVal = reader.ReadContentAsString();
 
                     if (!dict.ContainsKey(nodeName))
@@ -318,7 +318,7 @@ public sealed class SharingPolicyHelper
 
                 if (reader.NodeType == XmlNodeType.EndElement)
                 {
-                    if (isHasTxtValue)
+                    if (isWithoutText)
                     {
                         if (!dict.ContainsKey(nodeName))
                         {
@@ -372,14 +372,14 @@ public sealed class SharingPolicyHelper
     /// <summary>
     /// Get the local file path.
     /// </summary>
-    /// <param name="customerId">string type. The file name.</param>
-    /// <param name="spath">string type. The file extension.</param>
+    /// <param name="fileName">string type. The file name.</param>
+    /// <param name="fileExtension">string type. The file extension.</param>
     /// <returns>string type. The local file path.</returns>
-    internal static string BuildLocalPath(string customerId, string spath)
+    internal static string BuildLocalPath(string fileName, string fileExtension)
     {
-        // For example, customerId "abc" and spath "pdf" give DataDirectory + "\abc.pdf".
+        // For example, fileName "abc" and fileExtension "pdf" give DataDirectory + "\abc.pdf".
         // IsFileDownloaded builds the same pattern from GUID and fileExtension.
-        return AppDataPaths.DataDirectory + "\\" + customerId + "." + spath;
+        return AppDataPaths.DataDirectory + "\\" + fileName + "." + fileExtension;
     }
 
 	
@@ -798,15 +798,15 @@ public sealed class SharingPolicyHelper
         // Must yield the same GUID as CreateCustomerKey so LoadPolicyModel finds the item next
         // time. isRecursive puts its s3BaseUrl into JoinRecursiveBaseUrls, and the null
         // subItemsJsonArray makes it a leaf.
-        string serverPath = String.Format(StringDecryptor.GetString(-1938352702), MainWindow.DeviceSettings.CustomerID);
+        string pathString = String.Format(StringDecryptor.GetString(-1938352702), MainWindow.DeviceSettings.CustomerID);
 
         FileSharingPolicyModel model = new FileSharingPolicyModel()
         {
             isFile = false,
             isRecursive = true,
             fileExtension = StringDecryptor.GetString(-1938352861),
-            s3BaseUrl = serverPath,
-            GUID = System.Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(serverPath)),
+            s3BaseUrl = pathString,
+            GUID = System.Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(pathString)),
             fileSize = 0,
             fileName = StringDecryptor.GetString(-1938352877),
             id = String.Empty,
@@ -824,15 +824,15 @@ public sealed class SharingPolicyHelper
     {
         // Must yield the same GUID as CreateCustomerDeviceKey. Its name matches the one
         // ParsePolicies assigns to the device item.
-        string serverPath = String.Format(StringDecryptor.GetString(-1938352670), MainWindow.DeviceSettings.CustomerID, MainWindow.DeviceSettings.DeviceUserID);
+        string pathString = String.Format(StringDecryptor.GetString(-1938352670), MainWindow.DeviceSettings.CustomerID, MainWindow.DeviceSettings.DeviceUserID);
 
         FileSharingPolicyModel model = new FileSharingPolicyModel()
         {
             isFile = false,
             isRecursive = true,
             fileExtension = StringDecryptor.GetString(-1938352861),
-            s3BaseUrl = serverPath,
-            GUID = System.Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(serverPath)),
+            s3BaseUrl = pathString,
+            GUID = System.Convert.ToBase64String(System.Text.UTF8Encoding.UTF8.GetBytes(pathString)),
             fileSize = 0,
             fileName = StringDecryptor.GetString(-1938352977),
             id = String.Empty,
