@@ -301,8 +301,8 @@ namespace App.Progress {
             try {
                 // Byte counts go through double so UpdateFileSize receives the same types the
                 // download path uses.
-                double bytesDownloaded = double.Parse(e.BytesSent.ToString());
-                double totalBytes = double.Parse(e.TotalBytesToSend.ToString());
+                double bytesDownloaded = e.BytesSent;
+                double totalBytes = e.TotalBytesToSend;
                 UpdateFileSize(bytesDownloaded, totalBytes);
             } catch (Exception ex) {
                 SharingPolicyHelper.LogError(ex);
@@ -684,7 +684,7 @@ namespace FileStore.Model {
                 // Until progress arrives, only the declared fileSize is shown.
                 if (TotalBytes == -1 && BytesDownloaded == -1) {
                     fileSizeStr = string.Format(
-                        "File Size ( {0} )", SharingPolicyHelper.FormatFileSize(double.Parse(this.fileSize.ToString())));
+                        "File Size ( {0} )", SharingPolicyHelper.FormatFileSize(this.fileSize));
                 } else {
                     fileSizeStr = String.Format(
                         "File Size ( {0} / {1} = {2} %)", SharingPolicyHelper.FormatFileSize(this.BytesDownloaded),
