@@ -479,7 +479,7 @@ public sealed class SharingPolicyHelper
 
             Logger.SetFileStoreLogPath(logfilepath);
         }
-        catch (Exception e)
+        catch (Exception)
         {
 
         }
@@ -709,7 +709,7 @@ public sealed class SharingPolicyHelper
                 deviceRunModeModel = new ClientSettings();
             }
         }
-        catch(Exception e)
+        catch(Exception)
         {
             deviceRunModeModel = new ClientSettings();
         }
