@@ -256,7 +256,7 @@ public sealed class SharingPolicyHelper
             ms.Position = 0;
             XmlReader reader = XmlReader.Create(ms, setting);
             string nodeName = string.Empty;
-            string val = string.Empty;
+            string elementName = string.Empty;
             List<int> nodeLengthList = new List<int>();
             bool isWithoutText = false;
 
@@ -266,13 +266,13 @@ public sealed class SharingPolicyHelper
                 // end tag will pop it.
                 if (reader.NodeType == XmlNodeType.Element && reader.IsEmptyElement)
                 {
-                    val = reader.Name;
+                    elementName = reader.Name;
 
-                    if (!dict.ContainsKey(nodeName + val))
+                    if (!dict.ContainsKey(nodeName + elementName))
                     {
-                        dict[nodeName + val] = new List<string>();
+                        dict[nodeName + elementName] = new List<string>();
                     }
-                    dict[nodeName + val].Add(null);
+                    dict[nodeName + elementName].Add(null);
 
                     continue;
                 }
@@ -282,10 +282,10 @@ public sealed class SharingPolicyHelper
                     // This stays true until text is read, so an element that closes without text
                     // records null at its end tag.
                     isWithoutText = true;
-                    val = reader.Name;
+                    elementName = reader.Name;
 
-                    nodeName += val;
-                    nodeLengthList.Add(val.Length);
+                    nodeName += elementName;
+                    nodeLengthList.Add(elementName.Length);
                 }
 
                 if (reader.NodeType == XmlNodeType.Text)
