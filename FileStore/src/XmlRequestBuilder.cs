@@ -13,9 +13,9 @@ public sealed class XmlRequestBuilder
     /// <summary>
     /// Build the registration request XML.
     /// </summary>
-    /// <param name="value">string type. The value of the request.</param>
+    /// <param name="s3BaseUrl">string type. The S3 base URL of the item.</param>
     /// <returns>string type. Success: The XML string, Failure: null.</returns>
-    public static string BuildRegistrationXml(string value)
+    public static string BuildRegistrationXml(string s3BaseUrl)
     {
         string deviceId = MainWindow.DeviceSettings.DeviceID;
 
@@ -29,7 +29,7 @@ public sealed class XmlRequestBuilder
         // Only that last element's value differs between registration, status and update.
         return BuildRequestXml(deviceId, new KeyValuePair<string, string>[]
         {
-            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352439), value),
+            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352439), s3BaseUrl),
             new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352455), StringDecryptor.GetString(-1938352473)),
             new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352496), StringDecryptor.GetString(-1938352509))
         });
@@ -60,10 +60,10 @@ public sealed class XmlRequestBuilder
     /// <summary>
     /// Build the update request XML.
     /// </summary>
-    /// <param name="value">string type. The value of the request.</param>
-    /// <param name="additionalValue">string type. The additional value of the request.</param>
+    /// <param name="s3BaseUrl">string type. The S3 base URL of the item.</param>
+    /// <param name="fileSize">string type. The file size of the item.</param>
     /// <returns>string type. Success: The XML string, Failure: null.</returns>
-    public static string BuildUpdateXml(string value, string additionalValue)
+    public static string BuildUpdateXml(string s3BaseUrl, string fileSize)
     {
         string deviceId = MainWindow.DeviceSettings.DeviceID;
 
@@ -75,8 +75,8 @@ public sealed class XmlRequestBuilder
         // The fields are written in this order, after the customer and device elements.
         return BuildRequestXml(deviceId, new KeyValuePair<string, string>[]
         {
-            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352439), value),
-            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352546), additionalValue),
+            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352439), s3BaseUrl),
+            new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352546), fileSize),
             new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352455), StringDecryptor.GetString(-1938352473)),
             new KeyValuePair<string, string>(StringDecryptor.GetString(-1938352496), StringDecryptor.GetString(-1938352561))
         });
