@@ -32,10 +32,10 @@ public sealed class SharingPolicyHelper
     #region Public Methods
 
     /// <summary>
-    /// Convert JSON string to FileStore.Model.FileSharingPolicyModel type.
+    /// Convert JSON string to a collection of FileStore.Model.FileSharingPolicyModel.
     /// </summary>
     /// <param name="jsonStr">string type. JSON string.</param>
-    /// <returns>FileStore.Model.FileSharingPolicyModel type. Success: The instance of FileStore.Model.FileSharingPolicyModel type, Failure: null.</returns>
+    /// <returns>ObservableCollection of FileSharingPolicyModel type. Success: The parsed items, Failure: null.</returns>
     public static ObservableCollection<FileSharingPolicyModel> ParsePolicies(string jsonStr)
     {
         // Returns null for blank input or when deserializing fails. If deserializing succeeds but
