@@ -25,7 +25,7 @@ internal sealed class ClientAgent : IAgent
             if (Uri.TryCreate(url, UriKind.Absolute, out var uri) &&
                 (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                var proc = Process.Start(uri.AbsoluteUri);
+                Process.Start(uri.AbsoluteUri);
             }
         }
         catch (Exception ex)

@@ -35,13 +35,11 @@ public sealed class SystemHelper
     {
         if (!string.IsNullOrWhiteSpace(name))
         {
-            var window = Application.Current.Windows.OfType<T>().FirstOrDefault(w => w.Name.Equals(name));
-            return window;
+            return Application.Current.Windows.OfType<T>().FirstOrDefault(w => w.Name.Equals(name));
         }
         else
         {
-            var window = Application.Current.Windows.OfType<T>().FirstOrDefault();
-            return window;
+            return Application.Current.Windows.OfType<T>().FirstOrDefault();
         }
     }
 

@@ -64,24 +64,22 @@ namespace Client.Views
 
         void ExportFilePath()
         {
-            bool dialogResult = true;
             SaveFileDialog openFileDlg = new SaveFileDialog();
             openFileDlg.Filter = "Nix Database Files (*.REGDB)|*.REGDB";
             openFileDlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             bool? result = openFileDlg.ShowDialog();
-            if (result == dialogResult && !string.IsNullOrWhiteSpace(openFileDlg.SafeFileName))
+            if (result == true && !string.IsNullOrWhiteSpace(openFileDlg.SafeFileName))
             {
                 this.pathTextBox.Text = openFileDlg.FileName;
             }
         }
         void ImportFilePath()
         {
-            bool dialogResult = true;
             OpenFileDialog openFileDlg = new OpenFileDialog();
             openFileDlg.Filter = "Nix Database Files (*.REGDB)|*.REGDB";
             openFileDlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             bool? result = openFileDlg.ShowDialog();
-            if (result == dialogResult && !string.IsNullOrWhiteSpace(openFileDlg.FileName))
+            if (result == true && !string.IsNullOrWhiteSpace(openFileDlg.FileName))
             {
                 this.pathTextBox.Text = openFileDlg.FileName;
             }

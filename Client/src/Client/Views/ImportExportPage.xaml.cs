@@ -192,7 +192,7 @@ namespace Client.Views
             }
         }
 
-        private MessageBoxResult DidConnectionFail() { return MessageBox.Show($"Connection failed, import anyway?", "Nix Connection Failed", MessageBoxButton.YesNo, MessageBoxImage.Asterisk); }
+        private MessageBoxResult DidConnectionFail() { return MessageBox.Show("Connection failed, import anyway?", "Nix Connection Failed", MessageBoxButton.YesNo, MessageBoxImage.Asterisk); }
 
         private void ImportProcess(NixSettings settings)
         {

@@ -123,7 +123,7 @@ namespace Client.Views
             get { return selectedMessage; }
             set
             {
-                if ((object)value != null)
+                if (value != null)
                 {
                     selectedMessage = value;
                     if (selectedMessage.Unread == 1)
@@ -247,8 +247,7 @@ namespace Client.Views
             {
                 if (msg.isSelected)
                 {
-                    int val = NumSelected();
-                    mailboxView.MailboxNumSelected.Content = val + " selected";
+                    mailboxView.MailboxNumSelected.Content = NumSelected() + " selected";
                     mailboxView.MailboxSelectLayout.Visibility = Visibility.Visible;
                     hasSelection = true;
                     break;

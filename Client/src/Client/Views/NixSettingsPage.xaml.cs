@@ -28,7 +28,7 @@ namespace Client.Views
 
         #region --Properties--
 
-        public bool NixServiceInstalled => ServiceController.GetServices().Where(service => service.ServiceName.Equals("NixService", StringComparison.InvariantCultureIgnoreCase))
+        public bool NixServiceInstalled => ServiceController.GetServices().Where(service => service.ServiceName.Equals(AppConst.NixService, StringComparison.InvariantCultureIgnoreCase))
                                                              .FirstOrDefault() != null;
 
         public string List_Service_Background => NixServiceInstalled ? "LightGreen" : "#a8b4bb";
