@@ -11,8 +11,8 @@ namespace Client.Views
     /// </summary>
     public sealed partial class CredentialsPanel : UserControl
     {
-        private string deviceName;
-        private string AccountID;
+        private string serverPath;
+        private string accountId;
 
         public CredentialsPanel()
         {
@@ -24,14 +24,14 @@ namespace Client.Views
                 {
                     if (bool.TryParse(e.NewValue.ToString(), out value))
                     {
-                        string path = userNameBox.Text;
+                        string path = serverPathBox.Text;
                         if (!string.IsNullOrWhiteSpace(path))
                         {
                             if (!path.StartsWith("https://"))
                             {
                                 path = string.Format("{0}{1}", "https://", path);
                             }
-                            userNameBox.Text = path;
+                            serverPathBox.Text = path;
                         }
                     }
                 }
@@ -48,8 +48,8 @@ namespace Client.Views
         /// </summary>
         public void LoadSettings()
         {
-            userNameBox.Text = MainWindow.mainWindow.Settings.ServerPath;
-            passwordBox.Text = MainWindow.mainWindow.Settings.CustomerID;
+            serverPathBox.Text = MainWindow.mainWindow.Settings.ServerPath;
+            accountIdBox.Text = MainWindow.mainWindow.Settings.CustomerID;
         }
 
         /// <summary>
@@ -57,8 +57,8 @@ namespace Client.Views
         /// </summary>
         public void ClearFields()
         {
-            userNameBox.Clear();
-            passwordBox.Clear();
+            serverPathBox.Clear();
+            accountIdBox.Clear();
         }
 
         /// <summary>
@@ -68,14 +68,14 @@ namespace Client.Views
         /// <param name="e">The <see cref="System.Windows.RoutedEventArgs"/> instance containing the event data.</param>
         private void AddDevice_Click(object sender, RoutedEventArgs e)
         {
-            deviceName = userNameBox.Text;
-            AccountID = passwordBox.Text;
-            if (string.IsNullOrWhiteSpace(deviceName) || string.IsNullOrWhiteSpace(AccountID))
+            serverPath = serverPathBox.Text;
+            accountId = accountIdBox.Text;
+            if (string.IsNullOrWhiteSpace(serverPath) || string.IsNullOrWhiteSpace(accountId))
             {
-                System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show((string.IsNullOrWhiteSpace(deviceName)) ? "AddDevice_MessageBoxURL" : "AddDevice_MessageBoxAccountID", "MessageBoxCaption", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
+                System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show((string.IsNullOrWhiteSpace(serverPath)) ? "AddDevice_MessageBoxURL" : "AddDevice_MessageBoxAccountID", "MessageBoxCaption", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question);
                 if (result == System.Windows.Forms.DialogResult.Yes)
                 {
-                    MessageRepository.QueueSendMessageJob(deviceName, AccountID);
+                    MessageRepository.QueueSendMessageJob(serverPath, accountId);
                     Toast.ShowToast((MainWindow.mainWindow.IsOnline) ? "SuccessfulSave" : "NoConnection");
                     Exit();
                 }
@@ -86,7 +86,7 @@ namespace Client.Views
             }
             else
             {
-                MessageRepository.QueueSendMessageJob(deviceName, AccountID);
+                MessageRepository.QueueSendMessageJob(serverPath, accountId);
                 Toast.ShowToast((MainWindow.mainWindow.IsOnline) ? "SuccessfulSave" : "NoConnection");
                 Exit();
             }
