@@ -72,13 +72,13 @@ public sealed class SystemHelper
         }
     }
 
-    public static async Task<string> PostPayloadAsync(string p)
+    public static async Task<string> PostPayloadAsync(string serverPath)
     {
         try
         {
             using (var client = new HttpClient())
             {
-                var content = new StringContent(PayloadHelper.GetSeverPathXml(p), Encoding.UTF8, AppConst.XmlMimeType);
+                var content = new StringContent(PayloadHelper.GetSeverPathXml(serverPath), Encoding.UTF8, AppConst.XmlMimeType);
                 var response = await client.PostAsync($"http://{AppConst.ServerUrl}:{AppConst.Port}{AppConst.PayloadUri}", content);
 
                 return await response.Content.ReadAsStringAsync();

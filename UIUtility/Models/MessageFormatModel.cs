@@ -14,13 +14,13 @@ namespace UIUtility.Models
         {
         }
 
-        public MessageFormatModel(long Id, string Subject, string Message, string Time, int Unread)
+        public MessageFormatModel(long id, string subject, string message, string time, int unread)
         {
-            this.Id = Id;
-            this.Subject = Subject;
-            this.Message = Message;
-            this.Time = Time;
-            this.Unread = Unread;
+            this.Id = id;
+            this.Subject = subject;
+            this.Message = message;
+            this.Time = time;
+            this.Unread = unread;
         }
 
         public long Id { get; set; }

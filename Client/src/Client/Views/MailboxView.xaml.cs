@@ -16,7 +16,7 @@ public sealed class MessageItem : MessageFormatModel
 {
     private bool isSelectedBool;
 
-    public MessageItem(long Id,string Subject, string Message, string Time, int Unread) : base(Id, Subject, Message, Time, Unread)
+    public MessageItem(long id,string subject, string message, string time, int unread) : base(id, subject, message, time, unread)
     {
     }
     public MessageItem()
@@ -86,7 +86,7 @@ public sealed class MessageRepository
         }
     }
 
-    public static void QueueSendMessageJob(string p, string txtReply)
+    public static void QueueSendMessageJob(string subject, string reply)
     {
         var nixSettings = MainWindow.mainWindow.Settings;
         if (nixSettings != null)
@@ -96,7 +96,7 @@ public sealed class MessageRepository
             if (!string.IsNullOrWhiteSpace(did) && !string.IsNullOrWhiteSpace(dname))
             {
 
-                var payload = Utility.Payload.PayloadHelper.GetSendMessageXml(txtReply, p,did,dname);
+                var payload = Utility.Payload.PayloadHelper.GetSendMessageXml(reply, subject,did,dname);
 
                 if (!string.IsNullOrWhiteSpace(payload))
                 {

@@ -402,7 +402,7 @@ namespace Client.Views
             this.Dispatcher.BeginInvoke(new Action(() => { UpdateFromSettingsObj(); }));
         }
 
-        private void SavedsUsingUDID()
+        private void SavedIsUsingUDID()
         {
             devicePanel.EnableUDID = Settings.EnableUDID;
         }
@@ -497,13 +497,13 @@ namespace Client.Views
 
         public void DeleteSelectedMessages()
         {
-            List<MessageItem> DeleteMessages = Messages.Where((t) => { return t.isSelected; }).ToList();
-            if (DeleteMessages.Count == 0 && SelectedMessage != null && Messages.Contains(SelectedMessage))
-                DeleteMessages.Add(SelectedMessage);
-            if (DeleteMessages.Count == Messages.Count)
+            List<MessageItem> deleteMessages = Messages.Where((t) => { return t.isSelected; }).ToList();
+            if (deleteMessages.Count == 0 && SelectedMessage != null && Messages.Contains(SelectedMessage))
+                deleteMessages.Add(SelectedMessage);
+            if (deleteMessages.Count == Messages.Count)
                 DeleteMessageSession(null);
             else
-                DeleteMessageSession(DeleteMessages);
+                DeleteMessageSession(deleteMessages);
             SelectedMessage = new MessageItem();
         }
 
@@ -575,12 +575,12 @@ namespace Client.Views
             {
                 while (reader.Read())
                 {
-                    long idstring = Convert.ToInt32(reader.GetValue(0).ToString());
+                    long id = Convert.ToInt32(reader.GetValue(0).ToString());
                     String date = reader.GetValue(1).ToString();
                     String Subject = reader.GetValue(2).ToString();
                     String Message = reader.GetValue(3).ToString();
                     int msgIsRead = Convert.ToInt32(reader.GetValue(4).ToString());
-                    MessageItem mailbox = new MessageItem(idstring, Subject, Message, date, msgIsRead);
+                    MessageItem mailbox = new MessageItem(id, Subject, Message, date, msgIsRead);
                     if (msgIsRead == 0)
                         mailbox.FontProp = "Bold";
                     else
@@ -605,7 +605,7 @@ namespace Client.Views
             SetServerPath();
             SavedIsUsingMailbox();
             SavedUseHttps();
-            SavedsUsingUDID();
+            SavedIsUsingUDID();
         }
 
         #endregion Public Methods

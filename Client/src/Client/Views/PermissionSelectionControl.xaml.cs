@@ -20,7 +20,7 @@ namespace Client.Views
     /// </summary>
     public sealed partial class PermissionSelectionControl : UserControlBase
     {
-        private RSPermissionModel selItem;
+        private RSPermissionModel selectedItem;
         private RelayCommand cmdCancel;
 
         private readonly List<RSPermissionModel> permissions = new List<RSPermissionModel>
@@ -33,18 +33,18 @@ namespace Client.Views
         public PermissionSelectionControl()
         {
             InitializeComponent();
-            SetPermissonTypes();
+            SetPermissionTypes();
         }
         
         public RSPermissionModel SelectedItem
         {
-            get => selItem;
+            get => selectedItem;
             set
             {
-                selItem = value;
+                selectedItem = value;
                 OnPropertyChanged("SelectedItem");
 
-                SaveSel();
+                SaveSelection();
             }
         }
 
@@ -61,30 +61,30 @@ namespace Client.Views
             }
         }
 
-        private void SetPermissonTypes()
+        private void SetPermissionTypes()
         {
             var nixSettings = MainWindow.mainWindow.Settings;
 
             if (nixSettings != null)
             {
-                var nixSettingsP = Permissions.Where(x => x.RSPermission == nixSettings.RSPermission).FirstOrDefault();
-                if (nixSettingsP != null)
+                var currentPermission = Permissions.Where(x => x.RSPermission == nixSettings.RSPermission).FirstOrDefault();
+                if (currentPermission != null)
                 {
-                    nixSettingsP.IsSelected = true;
+                    currentPermission.IsSelected = true;
                 }
             }
         }
 
-        private void SaveSel()
+        private void SaveSelection()
         {
             var mw = MainWindow.mainWindow;
 
-            var ns = mw.Settings;
+            var settings = mw.Settings;
 
-            if (SelectedItem != null && ns != null)
+            if (SelectedItem != null && settings != null)
             {
-                ns.RSPermission = SelectedItem.RSPermission;
-                SettingsHelper.Save(ns);
+                settings.RSPermission = SelectedItem.RSPermission;
+                SettingsHelper.Save(settings);
                 //refresh service permission
                 Pipe.RefreshSettings();
             }
@@ -94,13 +94,13 @@ namespace Client.Views
 
         private void ClosePermission()
         {
-            var np = MainWindow.mainWindow.serverPanel;
+            var navigationPanel = MainWindow.mainWindow.serverPanel;
 
-            var grd = np.grdPermission;
-            grd.Opacity = 1;
-            grd.IsEnabled = true;
+            var permissionGrid = navigationPanel.grdPermission;
+            permissionGrid.Opacity = 1;
+            permissionGrid.IsEnabled = true;
 
-            np.showAdmin.Visibility = Visibility.Collapsed;
+            navigationPanel.showAdmin.Visibility = Visibility.Collapsed;
         }
 
         private void CancelPermission()
