@@ -15,7 +15,7 @@ namespace Client.Views
 
         private void Event_Ok_Click(object parSender, RoutedEventArgs parE)
         {
-            ImportExportPage page = MainWindow.mainWindow.notifyPanel;
+            ImportExportPage page = MainWindow.mainWindow.importExportPage;
             page.HideOverlay();
             page.StartBackgroundLoad();
         }
@@ -28,7 +28,7 @@ namespace Client.Views
 
         private void CloseDialog()
         {
-            MainWindow.mainWindow.notifyPanel.HideOverlay();
+            MainWindow.mainWindow.importExportPage.HideOverlay();
         }
 
         #endregion

@@ -101,12 +101,12 @@ namespace Client.Views
 
         private void ButtonImportClick(object sender, RoutedEventArgs e)
         {
-            MainWindow.mainWindow.notifyPanel.RunImportExport(pathTextBox.Text, DialogType);
+            MainWindow.mainWindow.importExportPage.RunImportExport(pathTextBox.Text, DialogType);
         }
 
         private void ButtonCancelClick(object sender, RoutedEventArgs e)
         {
-            ImportExportPage importExportPanel = MainWindow.mainWindow.notifyPanel;
+            ImportExportPage importExportPanel = MainWindow.mainWindow.importExportPage;
             importExportPanel.ImportExportPanelEnable = true;
             importExportPanel.ClearItemHost();
         }

@@ -210,7 +210,7 @@ namespace Client.Views
 
         private void HideConnectionsManager()
         {
-            MainWindow.mainWindow.footerGrid.Visibility = Visibility.Hidden;
+            MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Hidden;
             MainWindow.mainWindow.ShowServiceState();
         }
 

@@ -430,7 +430,7 @@ namespace Client.Views
             settingsPanel.Visibility = Visibility.Collapsed;
         }
 
-        private void DisplayMailbox(object sender, RoutedEventArgs e)
+        private void DisplaySettings(object sender, RoutedEventArgs e)
         {
             if (Settings != null)
             {
@@ -448,13 +448,13 @@ namespace Client.Views
         /// </summary>
         public void ShowLoginPanel()
         {
-            loadingGrid.Visibility = Visibility.Visible;
+            loginGrid.Visibility = Visibility.Visible;
             this.Dispatcher.BeginInvoke(new Action(() => { Keyboard.Focus(passwordPanel.PasswordInput); }), System.Windows.Threading.DispatcherPriority.Render);
         }
 
         public void HideLoginPanel()
         {
-            loadingGrid.Visibility = Visibility.Collapsed;
+            loginGrid.Visibility = Visibility.Collapsed;
         }
 
         /// <summary>

@@ -162,7 +162,7 @@ namespace Client.Views
 
         private void Event_Device_Selected(object sender, RoutedEventArgs e)
         {
-            MainWindow.mainWindow.footerGrid.Visibility = Visibility.Visible;
+            MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Visible;
         }
 
         private void Event_Refresh_Selected(object sender, RoutedEventArgs e)
@@ -189,7 +189,7 @@ namespace Client.Views
             importPanel.Visibility = Visibility.Hidden;
         }
 
-        public void HideLogPanel() { MainWindow.mainWindow.footerGrid.Visibility = Visibility.Hidden; }
+        public void HideLogPanel() { MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Hidden; }
 
         public void ShowAccountPanel()
         {

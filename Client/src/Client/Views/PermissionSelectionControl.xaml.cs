@@ -94,7 +94,7 @@ namespace Client.Views
 
         private void ClosePermission()
         {
-            var navigationPanel = MainWindow.mainWindow.serverPanel;
+            var navigationPanel = MainWindow.mainWindow.navigationPanel;
 
             var permissionGrid = navigationPanel.grdPermission;
             permissionGrid.Opacity = 1;
