@@ -30,7 +30,7 @@ namespace Client.Views
 
                     SettingsHelper.Save(MainWindow.mainWindow.Settings);
                     MessageBox.Show(StringTable.Lookup(485013714), StringTable.Lookup(485013736), MessageBoxButton.OK, MessageBoxImage.Information);
-                    MainWindow.mainWindow.devicePanel.HideImportPanel();
+                    MainWindow.mainWindow.devicePanel.HideChangePasswordPanel();
                 }
                 else
                 {
@@ -54,7 +54,7 @@ namespace Client.Views
 
         private void Close_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow.mainWindow.devicePanel.HideImportPanel();
+            MainWindow.mainWindow.devicePanel.HideChangePasswordPanel();
         }
     }
 }

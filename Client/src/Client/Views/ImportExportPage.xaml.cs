@@ -53,7 +53,7 @@ namespace Client.Views
 
         private void Event_ImportExport_Selected(object parSender, RoutedEventArgs parE)
         {
-            MainWindow.mainWindow.devicePanel.HideLogPanel();
+            MainWindow.mainWindow.devicePanel.HideImportExportPanel();
         }
 
         private void Event_Import_Selected(object parSender, RoutedEventArgs parE)

@@ -22,7 +22,7 @@ namespace Client.Views
     {
         #region --Constructors--
 
-        public NixSettingsPage() { InitializeComponent(); deviceIdPanelHost.OnExit += (s, e) => RestoreMainPanel(); }
+        public NixSettingsPage() { InitializeComponent(); credentialsPanel.OnExit += (s, e) => RestoreMainPanel(); }
 
         #endregion
 
@@ -86,7 +86,7 @@ namespace Client.Views
             SettingsPanelEnable = false;
             mainGrid.Opacity = 0.5;
             overlayPanel.Visibility = Visibility.Visible;
-            deviceIdPanelHost.LoadSettings();
+            credentialsPanel.LoadSettings();
         }
 
         private void Event_Account_Selected(object parSender, RoutedEventArgs parE)
@@ -103,7 +103,7 @@ namespace Client.Views
             ShowAccountPanel();
         }
 
-        private void Event_Authentication_Selected(object parSender, RoutedEventArgs parE) { ShowImportPanel(); }
+        private void Event_Authentication_Selected(object parSender, RoutedEventArgs parE) { ShowChangePasswordPanel(); }
 
         private void Event_Mailbox_Selected(object parSender, RoutedEventArgs parE)
         {
@@ -177,19 +177,19 @@ namespace Client.Views
 
         #region List Item Selected Settings Panels
 
-        public void ShowImportPanel()
+        public void ShowChangePasswordPanel()
         {
             SettingsPanelEnable = false;
-            importPanel.Visibility = Visibility.Visible;
+            changePasswordPanel.Visibility = Visibility.Visible;
         }
 
-        public void HideImportPanel()
+        public void HideChangePasswordPanel()
         {
             SettingsPanelEnable = true;
-            importPanel.Visibility = Visibility.Hidden;
+            changePasswordPanel.Visibility = Visibility.Hidden;
         }
 
-        public void HideLogPanel() { MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Hidden; }
+        public void HideImportExportPanel() { MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Hidden; }
 
         public void ShowAccountPanel()
         {
