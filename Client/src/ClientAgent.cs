@@ -131,10 +131,10 @@ internal sealed class ClientAgent : IAgent
 
     public void ShowNixAgent()
     {
-        IntPtr intPtr = Win32.FindWindow(null, "Nix Agent");
-        if (intPtr != IntPtr.Zero)
+        IntPtr handle = Win32.FindWindow(null, "Nix Agent");
+        if (handle != IntPtr.Zero)
         {
-            Win32.SwitchToThisWindow(intPtr, true);
+            Win32.SwitchToThisWindow(handle, true);
         }
     }
 }

@@ -44,9 +44,9 @@ namespace Client.Views
             if (args != null && !args.Contains("-udid"))
             {
                 bool isUpgrade = args.Contains("-upgrade");
-                bool multipleInstances = false;
+                bool isFirstInstance = false;
                 bool isPinned = args.Contains("-pin");
-                singleInstanceMutex = new Mutex(true, "CustomerHelpNCMutex!@#$%^", out multipleInstances);
+                singleInstanceMutex = new Mutex(true, "CustomerHelpNCMutex!@#$%^", out isFirstInstance);
                 if (isUpgrade)
                 {
                     NixSettings settings = SettingsHelper.Load();
@@ -60,7 +60,7 @@ namespace Client.Views
                 }
                 else
                 {
-                    if (multipleInstances)
+                    if (isFirstInstance)
                     {
                         CreateServiceAndRun();
                         Current.Run();

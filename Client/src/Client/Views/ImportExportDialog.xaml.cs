@@ -64,13 +64,13 @@ namespace Client.Views
 
         void ExportFilePath()
         {
-            SaveFileDialog openFileDlg = new SaveFileDialog();
-            openFileDlg.Filter = "Nix Database Files (*.REGDB)|*.REGDB";
-            openFileDlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-            bool? result = openFileDlg.ShowDialog();
-            if (result == true && !string.IsNullOrWhiteSpace(openFileDlg.SafeFileName))
+            SaveFileDialog saveFileDlg = new SaveFileDialog();
+            saveFileDlg.Filter = "Nix Database Files (*.REGDB)|*.REGDB";
+            saveFileDlg.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+            bool? result = saveFileDlg.ShowDialog();
+            if (result == true && !string.IsNullOrWhiteSpace(saveFileDlg.SafeFileName))
             {
-                this.pathTextBox.Text = openFileDlg.FileName;
+                this.pathTextBox.Text = saveFileDlg.FileName;
             }
         }
         void ImportFilePath()

@@ -33,7 +33,7 @@ namespace Client.Views
         private static MainWindow p_Window;
         private static MailboxView p_MailboxView;
         private static bool hasSelection;
-        private static Timer MessageUpdateTimer = null;
+        private static Timer StatusUpdateTimer = null;
 
         #region Private Variables
 
@@ -206,13 +206,13 @@ namespace Client.Views
             ShowDeviceName();
             LoadMailbox();
             LoadDebugSetting();
-            InitializeMessageUpdateTimer();
+            InitializeStatusUpdateTimer();
         }
 
-        private void InitializeMessageUpdateTimer()
+        private void InitializeStatusUpdateTimer()
         {
-            if (MessageUpdateTimer == null)
-                MessageUpdateTimer = new Timer(new TimerCallback(RefreshDeviceStatus), null, 0, 120000);
+            if (StatusUpdateTimer == null)
+                StatusUpdateTimer = new Timer(new TimerCallback(RefreshDeviceStatus), null, 0, 120000);
         }
 
         private void LoadDebugSetting()
@@ -331,10 +331,10 @@ namespace Client.Views
         public void ShowDeviceName()
         {
             deviceNameText.Text = Settings.DeviceName;
-            UpdateServicerStatus();
+            UpdateServiceStatus();
         }
 
-        private void UpdateServicerStatus()
+        private void UpdateServiceStatus()
         {
             SetConnectionStatus(false, false);
             new Thread(() =>
@@ -594,7 +594,7 @@ namespace Client.Views
 
         private void RefreshDeviceStatus(object state)
         {
-            UpdateServicerStatus();
+            UpdateServiceStatus();
         }
 
         private void UpdateFromSettingsObj()
