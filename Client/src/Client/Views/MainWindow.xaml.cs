@@ -379,7 +379,7 @@ namespace Client.Views
         }
 
         /// <summary>
-        /// Saves the device identifier.
+        /// Shows the saved device identifier.
         /// </summary>
         private void SavedDeviceID()
         {
@@ -387,7 +387,7 @@ namespace Client.Views
         }
 
         /// <summary>
-        /// Saves the account identifier.
+        /// Shows the saved account identifier.
         /// </summary>
         private void SavedAccountID()
         {
@@ -395,7 +395,7 @@ namespace Client.Views
         }
 
         /// <summary>
-        /// The data was saved.
+        /// Shows the saved settings, on the UI thread.
         /// </summary>
         public void ApplySettingsAsync()
         {
