@@ -105,7 +105,7 @@ namespace Client.Views
 
         private void Event_Authentication_Selected(object parSender, RoutedEventArgs parE) { ShowChangePasswordPanel(); }
 
-        private void Event_Mailbox_Selected(object parSender, RoutedEventArgs parE)
+        private void Event_ServerPath_Selected(object parSender, RoutedEventArgs parE)
         {
             if (NixService)
             {
@@ -119,7 +119,7 @@ namespace Client.Views
             serverPanel.Visibility = Visibility.Visible;
         }
 
-        private void Event_Network_Selected(object parSender, RoutedEventArgs parE)
+        private void Event_DeviceId_Selected(object parSender, RoutedEventArgs parE)
         {
             if (!string.IsNullOrWhiteSpace(DeviceId))
             {
@@ -160,7 +160,7 @@ namespace Client.Views
             EnableUDID = !EnableUDID;
         }
 
-        private void Event_Device_Selected(object sender, RoutedEventArgs e)
+        private void Event_ImportExport_Selected(object sender, RoutedEventArgs e)
         {
             MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Visible;
         }
@@ -264,7 +264,7 @@ namespace Client.Views
             }
         }
 
-        private void Btn_MailboxEnable_Disable_Select(object sender, RoutedEventArgs e)
+        private void Btn_UDIDEnable_Disable_Select(object sender, RoutedEventArgs e)
         {
             if (NixService)
             {
