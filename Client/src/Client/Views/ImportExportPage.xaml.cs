@@ -172,8 +172,7 @@ namespace Client.Views
                         {
                             if(!goodConnection)
                             {
-                                var messageYesNo = DidConnectionFail();
-                                goodConnection = messageYesNo == MessageBoxResult.Yes;
+                                goodConnection = DidConnectionFail() == MessageBoxResult.Yes;
                             }
 
                             if(goodConnection)
