@@ -15,7 +15,7 @@ public sealed class FirewallManager
     {
         try
         {
-            DeleteDomainNamestoHosts();
+            DeleteDomainNamesFromHosts();
 
             //delete existing firewall policy first
             UtilityClass.RemoveFirewallPolicy();
@@ -138,7 +138,7 @@ public sealed class FirewallManager
     {
         try
         {
-            string filepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), Settings.Utility_DATA_PATH);
+            string filepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), Settings.Utility_HOSTS_FILE_PATH);
             using (StreamWriter sw = File.AppendText(filepath))
             {
                 sw.WriteLine(Settings.Utility_GENERATED_BY_NIX);
@@ -152,11 +152,11 @@ public sealed class FirewallManager
         }
     }
 
-    static void DeleteDomainNamestoHosts()
+    static void DeleteDomainNamesFromHosts()
     {
         try
         {
-            string filepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), Settings.Utility_DATA_PATH);
+            string filepath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), Settings.Utility_HOSTS_FILE_PATH);
             if (filepath != null && File.Exists(filepath))
             {
                 string contents = File.ReadAllText(filepath);

@@ -27,9 +27,9 @@ CREATE TABLE IF NOT EXISTS TimeRemainedNix (Id INTEGER PRIMARY KEY);";
         /// <summary>
         /// The mailbox deletes through these two: all messages, or those whose ids fill {0}.
         /// </summary>
-        public const string UpdateMessageReadedAll = "DELETE FROM NotificationsNix";
+        public const string DeleteAllMessages = "DELETE FROM NotificationsNix";
 
-        public const string UpdateMessageReadedAsync = "DELETE FROM NotificationsNix WHERE Id IN ({0})";
+        public const string DeleteMessagesById = "DELETE FROM NotificationsNix WHERE Id IN ({0})";
 
         public const string InsertJob = "INSERT INTO JobQueueNix (jobName, jobType, jobXml, jobStatus, jobId) VALUES (@jobName, @jobType, @jobXml, @jobStatus, @jobId)";
 

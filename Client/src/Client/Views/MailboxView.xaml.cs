@@ -64,20 +64,20 @@ public sealed class MessageRepository
         }
     }
 
-    public static void SaveMessages(List<MessageItem> items)
+    public static void DeleteMessages(List<MessageItem> items)
     {
         try
         {
             if (items == null)
             {
-                DBUtility.ExecuteQueryForUpdate(SQLStatement.UpdateMessageReadedAll);
+                DBUtility.ExecuteQueryForUpdate(SQLStatement.DeleteAllMessages);
             }
             else
             {
                 IEnumerable<string> ids = items.Select(x => string.Format("{0}", x.Id));
                 string strIds = string.Join(",", ids.ToArray());
 
-                DBUtility.ExecuteQueryForUpdate(string.Format(SQLStatement.UpdateMessageReadedAsync, strIds));
+                DBUtility.ExecuteQueryForUpdate(string.Format(SQLStatement.DeleteMessagesById, strIds));
             }
         }
         catch (Exception ex)

@@ -509,7 +509,7 @@ namespace Client.Views
 
         private void DeleteMessageSession(List<MessageItem> msgs)
         {
-            MessageRepository.SaveMessages(msgs);
+            MessageRepository.DeleteMessages(msgs);
             RemoveMessageList(msgs);
         }
 
