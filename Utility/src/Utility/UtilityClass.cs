@@ -234,9 +234,9 @@ namespace Utility
                 var inputParams = bitlockerVolume.GetMethodParameters("GetRecoveryPassword");
                 inputParams["VolumeKeyProtectorID"] = protectors.ElementAt(i);
 
-                var outParams1 = bitlockerVolume.InvokeMethod("GetRecoveryPassword", inputParams, null);
+                var outParams = bitlockerVolume.InvokeMethod("GetRecoveryPassword", inputParams, null);
 
-                var recoveryPassword = Convert.ToString(outParams1.Properties["RecoveryPassword"].Value);
+                var recoveryPassword = Convert.ToString(outParams.Properties["RecoveryPassword"].Value);
                 if (!string.IsNullOrWhiteSpace(recoveryPassword))
                     result.Add(new VolumeKeyProtectorModel() { ProtectorID = protectorID, NumericalPassword = recoveryPassword });
             }
@@ -253,8 +253,8 @@ namespace Utility
             ManagementBaseObject inParams = null;
             inParams = bitlockerVolume.GetMethodParameters("GetKeyProtectors");
             inParams["KeyProtectorType"] = (UInt32)0;
-            var outParams1 = bitlockerVolume.InvokeMethod("GetKeyProtectors", inParams, null);
-            return (String[])outParams1.Properties["VolumeKeyProtectorID"].Value;
+            var outParams = bitlockerVolume.InvokeMethod("GetKeyProtectors", inParams, null);
+            return (String[])outParams.Properties["VolumeKeyProtectorID"].Value;
         }
 
         /// <summary>
