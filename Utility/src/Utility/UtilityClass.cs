@@ -734,44 +734,44 @@ namespace Utility
         /// <param name="ms">mem stream to parse from</param>
         public static void DomView(Dictionary<string, List<string>> ValueArray, MemoryStream ms) {
             string path = string.Empty;
-            XmlReader r = null;
-            bool textRead = false;
+            XmlReader reader = null;
+            bool isWithoutText = false;
 
             try {
                 if (ms.Length <= 2)
                     return;
 
-                r = CreateXmlReader(ms);
+                reader = CreateXmlReader(ms);
 
-                string tmpStr = string.Empty;
-                string str = string.Empty;
+                string text = string.Empty;
+                string elementName = string.Empty;
                 List<int> lenArray = new List<int>();
 
-                while (r.Read()) {
-                    if ((r.NodeType == XmlNodeType.Element) && r.IsEmptyElement) {
-                        str = r.Name;
-                        if (!ValueArray.ContainsKey(path + str))
-                            ValueArray[path + str] = new List<string>();
-                        ValueArray[path + str].Add(null);
+                while (reader.Read()) {
+                    if ((reader.NodeType == XmlNodeType.Element) && reader.IsEmptyElement) {
+                        elementName = reader.Name;
+                        if (!ValueArray.ContainsKey(path + elementName))
+                            ValueArray[path + elementName] = new List<string>();
+                        ValueArray[path + elementName].Add(null);
                     }
                     else {
-                        if ((r.NodeType == XmlNodeType.Element)) {
-                            textRead = true;
-                            str = r.Name;
-                            path += str;
-                            lenArray.Add(str.Length);
+                        if ((reader.NodeType == XmlNodeType.Element)) {
+                            isWithoutText = true;
+                            elementName = reader.Name;
+                            path += elementName;
+                            lenArray.Add(elementName.Length);
                         }
 
-                        if ((r.NodeType == XmlNodeType.Text)) {
-                            textRead = false;
-                            tmpStr = r.ReadContentAsString();
+                        if ((reader.NodeType == XmlNodeType.Text)) {
+                            isWithoutText = false;
+                            text = reader.ReadContentAsString();
                             if (!ValueArray.ContainsKey(path))
                                 ValueArray[path] = new List<string>();
-                            ValueArray[path].Add(tmpStr);
+                            ValueArray[path].Add(text);
                         }
 
-                        if ((r.NodeType == XmlNodeType.EndElement)) {
-                            if (textRead) {
+                        if ((reader.NodeType == XmlNodeType.EndElement)) {
+                            if (isWithoutText) {
                                 if (!ValueArray.ContainsKey(path))
                                     ValueArray[path] = new List<string>();
                                 ValueArray[path].Add(null);
