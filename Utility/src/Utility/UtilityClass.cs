@@ -317,10 +317,10 @@ namespace Utility
             string driverVersion = null;
 
             try {
-                var query = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver WHERE manufacturer = 'Intel'");
-                using (query) {
-                    foreach (var p in query.Get()) {
-                        driverVersion = (string)p.GetPropertyValue("driverVersion");
+                var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPSignedDriver WHERE manufacturer = 'Intel'");
+                using (searcher) {
+                    foreach (var driver in searcher.Get()) {
+                        driverVersion = (string)driver.GetPropertyValue("driverVersion");
                     }
                 }
             }
@@ -995,20 +995,20 @@ namespace Utility
 
             uint OSConsoleSessionId = default(uint);
 
-            IntPtr pointer = IntPtr.Zero;
+            IntPtr sessionInfo = IntPtr.Zero;
             uint sessionsCount = default(uint);
             IntPtr serverHandle = IntPtr.Zero;
 
-            if (Win32.WTSEnumerateSessions(serverHandle, 0, 1, ref pointer, ref sessionsCount)) {
+            if (Win32.WTSEnumerateSessions(serverHandle, 0, 1, ref sessionInfo, ref sessionsCount)) {
                 for (int i = 0; i < sessionsCount; i++) {
                     Win32.WTS_SESSION_INFO session = (Win32.WTS_SESSION_INFO)Marshal.PtrToStructure(
-                        pointer + (i * Marshal.SizeOf(typeof(Win32.WTS_SESSION_INFO))), typeof(Win32.WTS_SESSION_INFO));
+                        sessionInfo + (i * Marshal.SizeOf(typeof(Win32.WTS_SESSION_INFO))), typeof(Win32.WTS_SESSION_INFO));
                     if (session.State == Win32.WTS_CONNECTSTATE_CLASS.WTSActive) {
                         OSConsoleSessionId = session.SessionID;
                         break;
                     }
                 }
-                Win32.WTSFreeMemory(pointer);
+                Win32.WTSFreeMemory(sessionInfo);
             }
 
             return OSConsoleSessionId;
@@ -1095,10 +1095,10 @@ namespace Utility
         /// <param name="description">The description.</param>
         /// <param name="interfaceTypes">The interface types.</param>
         /// <param name="direction">The direction.</param>
-        /// <param name="defaultIpAddresses">The remote addresses.</param>
+        /// <param name="remoteAddresses">The remote addresses.</param>
         private static void AddOrRemoveFirewallRule(bool add, string name,
             NET_FW_ACTION_ action, string description, string interfaceTypes,
-            NET_FW_RULE_DIRECTION_ direction, string defaultIpAddresses) {
+            NET_FW_RULE_DIRECTION_ direction, string remoteAddresses) {
             try {
                 var firewallPolicy = GetFirewallPolicy();
                 if (firewallPolicy != null) {
@@ -1119,8 +1119,8 @@ namespace Utility
                     rule.InterfaceTypes = interfaceTypes;
                     rule.Name = name;
 
-                    if (!string.IsNullOrWhiteSpace(defaultIpAddresses))
-                        rule.RemoteAddresses = defaultIpAddresses;
+                    if (!string.IsNullOrWhiteSpace(remoteAddresses))
+                        rule.RemoteAddresses = remoteAddresses;
 
                     if (add) {
                         if (createNew)
