@@ -35,27 +35,27 @@ public sealed class FirewallManager
     {
         if (model != null && model.DomainNames != null && model.DomainNames.Count > 0)
         {
-            string domains = ExtractDomainNames(model.DomainNames, model.IsBlacklist);
-            if (!string.IsNullOrWhiteSpace(domains))
+            string ipAddresses = GetDomainIPs(model.DomainNames, model.IsBlacklist);
+            if (!string.IsNullOrWhiteSpace(ipAddresses))
             {
                 if (model.IsBlacklist == 0)//blacklist settings
                 {
                     AddDomainNametoHosts(model.DomainNames);
                     //block the domain names using remote IP addresses configured in Windows Firewall
-                    UtilityClass.BlacklistDomains(domains);
+                    UtilityClass.BlacklistDomains(ipAddresses);
                 }
                 else if (model.IsBlacklist == 1) //whitelist settings
                 {
                     //allow only the domain names specified in the whitelist policy
-                    UtilityClass.WhitelistDomains(domains);
+                    UtilityClass.WhitelistDomains(ipAddresses);
                 }
             }
         }
     }
 
-    private static string ExtractDomainNames(List<string> domainNames, int isBlacklist)
+    private static string GetDomainIPs(List<string> domainNames, int isBlacklist)
     {
-        string dnsAddress = string.Empty;
+        string ipAddresses = string.Empty;
 
         if (domainNames != null && domainNames.Count > 0)
         {
@@ -68,7 +68,7 @@ public sealed class FirewallManager
             try
             {
                 var domainIPs = domainNames.Select(d => GetIP(GetDomain(d)));
-                dnsAddress = string.Join(",", domainIPs.Where(s => { return !string.IsNullOrWhiteSpace(s); }));
+                ipAddresses = string.Join(",", domainIPs.Where(s => { return !string.IsNullOrWhiteSpace(s); }));
             }
             catch (Exception ex)
             {
@@ -76,7 +76,7 @@ public sealed class FirewallManager
             }
         }
 
-        return dnsAddress;
+        return ipAddresses;
     }
     
     #region Functions
