@@ -470,9 +470,9 @@ namespace App.Progress {
             }
         }
 
-        private void CancelDownload(bool value) {
+        private void CancelDownload(bool isCancelled) {
             if (this.GetDownloadRequest() != null && GetCurrentItem() != null) {
-                GetCurrentItem().IsDownloadCancled = value;
+                GetCurrentItem().IsDownloadCancled = isCancelled;
                 GetDownloadRequest().Abort();
             }
         }
