@@ -301,9 +301,9 @@ namespace App.Progress {
             try {
                 // Byte counts go through double so UpdateFileSize receives the same types the
                 // download path uses.
-                double bytesDownloaded = e.BytesSent;
-                double totalBytes = e.TotalBytesToSend;
-                UpdateFileSize(bytesDownloaded, totalBytes);
+                double bytesSent = e.BytesSent;
+                double totalBytesToSend = e.TotalBytesToSend;
+                UpdateFileSize(bytesSent, totalBytesToSend);
             } catch (Exception ex) {
                 SharingPolicyHelper.LogError(ex);
             }
