@@ -752,8 +752,8 @@ namespace FileStore.Model {
         /// <summary>
         /// Only Completed raises notifications, and any other state does nothing.
         /// </summary>
-        public void Update(UploadState type) {
-            if (type == UploadState.Completed) {
+        public void Update(UploadState state) {
+            if (state == UploadState.Completed) {
                 OnPropertyChanged("DownloadIconVisibility");
                 OnPropertyChanged("FileSizeStr");
             }
