@@ -94,7 +94,7 @@ namespace App.Progress {
             } while ((object)current != (object)expected);
         }
 
-        public void AddItemActivatedHandler(System.EventHandler value) {
+        public void AddRetryUploadHandler(System.EventHandler value) {
             System.EventHandler current = this.__RetryUpload_Event;
             System.EventHandler expected;
             do {
@@ -104,7 +104,7 @@ namespace App.Progress {
             } while ((object)current != (object)expected);
         }
 
-        public void RemoveItemActivatedHandler(System.EventHandler value) {
+        public void RemoveRetryUploadHandler(System.EventHandler value) {
             System.EventHandler current = this.__RetryUpload_Event;
             System.EventHandler expected;
             do {
