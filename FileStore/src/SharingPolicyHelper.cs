@@ -255,7 +255,7 @@ public sealed class SharingPolicyHelper
             // The stream is read from the start, whatever its current position.
             ms.Position = 0;
             XmlReader reader = XmlReader.Create(ms, setting);
-            string nodeName = string.Empty;
+            string nodePath = string.Empty;
             string elementName = string.Empty;
             List<int> nodeLengthList = new List<int>();
             bool isWithoutText = false;
@@ -268,11 +268,11 @@ public sealed class SharingPolicyHelper
                 {
                     elementName = reader.Name;
 
-                    if (!dict.ContainsKey(nodeName + elementName))
+                    if (!dict.ContainsKey(nodePath + elementName))
                     {
-                        dict[nodeName + elementName] = new List<string>();
+                        dict[nodePath + elementName] = new List<string>();
                     }
-                    dict[nodeName + elementName].Add(null);
+                    dict[nodePath + elementName].Add(null);
 
                     continue;
                 }
@@ -284,7 +284,7 @@ public sealed class SharingPolicyHelper
                     isWithoutText = true;
                     elementName = reader.Name;
 
-                    nodeName += elementName;
+                    nodePath += elementName;
                     nodeLengthList.Add(elementName.Length);
                 }
 
@@ -296,11 +296,11 @@ public sealed class SharingPolicyHelper
                     // separate ifs, not else-ifs, or that end tag would be skipped.
                     string textVal = reader.ReadContentAsString();
 
-                    if (!dict.ContainsKey(nodeName))
+                    if (!dict.ContainsKey(nodePath))
                     {
-                        dict[nodeName] = new List<string>();
+                        dict[nodePath] = new List<string>();
                     }
-                    dict[nodeName].Add(textVal);
+                    dict[nodePath].Add(textVal);
                 }
 
                 if (reader.NodeType == XmlNodeType.CDATA)
@@ -308,28 +308,28 @@ public sealed class SharingPolicyHelper
                     isWithoutText = false;
                     string cdataTextVal = reader.ReadContentAsString();
 
-                    if (!dict.ContainsKey(nodeName))
+                    if (!dict.ContainsKey(nodePath))
                     {
 
-                        dict[nodeName] = new List<string>();
+                        dict[nodePath] = new List<string>();
                     }
-                    dict[nodeName].Add(cdataTextVal);
+                    dict[nodePath].Add(cdataTextVal);
                 }
 
                 if (reader.NodeType == XmlNodeType.EndElement)
                 {
                     if (isWithoutText)
                     {
-                        if (!dict.ContainsKey(nodeName))
+                        if (!dict.ContainsKey(nodePath))
                         {
-                            dict[nodeName] = new List<string>();
+                            dict[nodePath] = new List<string>();
                         }
-                        dict[nodeName].Add(null);
+                        dict[nodePath].Add(null);
                     }
 
                     // Pops the closing element's name using its stored length; for example "rb"
                     // with 1 on top becomes "r".
-                    nodeName = nodeName.Remove(nodeName.Length - nodeLengthList[nodeLengthList.Count - 1], nodeLengthList[nodeLengthList.Count - 1]);
+                    nodePath = nodePath.Remove(nodePath.Length - nodeLengthList[nodeLengthList.Count - 1], nodeLengthList[nodeLengthList.Count - 1]);
                     nodeLengthList.RemoveAt(nodeLengthList.Count - 1);
                 }
 
