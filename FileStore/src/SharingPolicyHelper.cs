@@ -93,7 +93,7 @@ public sealed class SharingPolicyHelper
     /// Find FileSharingPolicyModel by its GUID.
     /// </summary>
     /// <param name="guid">string type. The GUID to find in sharing policy.</param>
-    /// <param name="fileStoreSharingModelList">FileSharingPolicyModel type. The sharing policy data.</param>
+    /// <param name="fileStoreSharingModelList">ObservableCollection of FileSharingPolicyModel type. The sharing policy data.</param>
     /// <returns>FileStore.Model.FileSharingPolicyModel type. Success: The instance of FileStore.Model.FileSharingPolicyModel type, Failure: null.</returns>
     private static FileSharingPolicyModel FindByGuid(string guid, ObservableCollection<FileSharingPolicyModel> fileStoreSharingModelList)
     {
