@@ -34,7 +34,7 @@ internal sealed class ClientAgent : IAgent
         }
     }
 
-    public void AddTextMessage(long id,string subject, string msg, string time, bool isReaded)
+    public void AddTextMessage(long id,string subject, string msg, string time, bool isRead)
     {
         var mainWindow = MainWindow.mainWindow;
         var mailboxView = MainWindow.mailboxView;
@@ -48,8 +48,8 @@ internal sealed class ClientAgent : IAgent
 
                     message.Subject = subject;
                     message.Message = msg;
-                    message.Unread = isReaded?0:1;
-                    message.FontProp = isReaded ? StringTable.Lookup(485014619) : StringTable.Lookup(485014950);
+                    message.Unread = isRead?0:1;
+                    message.FontProp = isRead ? StringTable.Lookup(485014619) : StringTable.Lookup(485014950);
                     message.Time = time;
                     message.Id = id;
 
@@ -109,12 +109,12 @@ internal sealed class ClientAgent : IAgent
         }
     }
 
-    public void SetDeviceStatus(bool isEnable, bool isLock)
+    public void SetDeviceStatus(bool online, bool longpollStarted)
     {
         var mw = MainWindow.mainWindow;
         if (mw != null)
         {
-            mw.SetConnectionStatus(isEnable, isLock);
+            mw.SetConnectionStatus(online, longpollStarted);
         }
 
 
