@@ -579,13 +579,13 @@ namespace Client.Views
                     String date = reader.GetValue(1).ToString();
                     String Subject = reader.GetValue(2).ToString();
                     String Message = reader.GetValue(3).ToString();
-                    int msgIsRead = Convert.ToInt32(reader.GetValue(4).ToString());
-                    MessageItem mailbox = new MessageItem(id, Subject, Message, date, msgIsRead);
-                    if (msgIsRead == 0)
-                        mailbox.FontProp = "Bold";
+                    int unread = Convert.ToInt32(reader.GetValue(4).ToString());
+                    MessageItem item = new MessageItem(id, Subject, Message, date, unread);
+                    if (unread == 0)
+                        item.FontProp = "Bold";
                     else
-                        mailbox.FontProp = "Light";
-                    Messages.Add(mailbox);
+                        item.FontProp = "Light";
+                    Messages.Add(item);
                 }
                 reader.Close();
             }
