@@ -96,9 +96,9 @@ namespace Client.Views
             ImportExportPanelEnable = true;
         }
 
-        public void RunImportExport(string parPath, ImportExportEnum parEnum)
+        public void RunImportExport(string parPath, ImportExportEnum importExportType)
         {
-            switch (parEnum)
+            switch (importExportType)
             {
                 case ImportExportEnum.Import:
                     Import(parPath);
@@ -172,7 +172,7 @@ namespace Client.Views
                         {
                             if(!goodConnection)
                             {
-                                goodConnection = DidConnectionFail() == MessageBoxResult.Yes;
+                                goodConnection = AskImportAnyway() == MessageBoxResult.Yes;
                             }
 
                             if(goodConnection)
@@ -191,7 +191,7 @@ namespace Client.Views
             }
         }
 
-        private MessageBoxResult DidConnectionFail() { return MessageBox.Show("Connection failed, import anyway?", "Nix Connection Failed", MessageBoxButton.YesNo, MessageBoxImage.Asterisk); }
+        private MessageBoxResult AskImportAnyway() { return MessageBox.Show("Connection failed, import anyway?", "Nix Connection Failed", MessageBoxButton.YesNo, MessageBoxImage.Asterisk); }
 
         private void ImportProcess(NixSettings settings)
         {
@@ -202,12 +202,12 @@ namespace Client.Views
                 MainWindow.mainWindow.Settings = settings;
                 SettingsHelper.Save(MainWindow.mainWindow.Settings);
                 MainWindow.mainWindow.devicePanel.NixService = settings.EnableNix;
-                base.Dispatcher.BeginInvoke(new Action(() => { HideConnectionsManager(); }));
+                base.Dispatcher.BeginInvoke(new Action(() => { HideImportExportGrid(); }));
             }
-            catch(Exception parE) { Logger.LogException(parE); }
+            catch(Exception ex) { Logger.LogException(ex); }
         }
 
-        private void HideConnectionsManager()
+        private void HideImportExportGrid()
         {
             MainWindow.mainWindow.importExportGrid.Visibility = Visibility.Hidden;
             MainWindow.mainWindow.ShowServiceState();
