@@ -91,12 +91,12 @@ public sealed class MessageRepository
         var nixSettings = MainWindow.mainWindow.Settings;
         if (nixSettings != null)
         {
-            var did = nixSettings.DeviceID;
-            var dname = nixSettings.DeviceName;
-            if (!string.IsNullOrWhiteSpace(did) && !string.IsNullOrWhiteSpace(dname))
+            var deviceId = nixSettings.DeviceID;
+            var deviceName = nixSettings.DeviceName;
+            if (!string.IsNullOrWhiteSpace(deviceId) && !string.IsNullOrWhiteSpace(deviceName))
             {
 
-                var payload = Utility.Payload.PayloadHelper.GetSendMessageXml(reply, subject,did,dname);
+                var payload = Utility.Payload.PayloadHelper.GetSendMessageXml(reply, subject,deviceId,deviceName);
 
                 if (!string.IsNullOrWhiteSpace(payload))
                 {
