@@ -205,7 +205,7 @@ namespace Client.Views
             Settings = SettingsHelper.Load();
             ShowDeviceName();
             LoadMailbox();
-            LoadDebugSetting();
+            DeleteDebugSettingFile();
             InitializeStatusUpdateTimer();
         }
 
@@ -215,7 +215,7 @@ namespace Client.Views
                 StatusUpdateTimer = new Timer(new TimerCallback(RefreshDeviceStatus), null, 0, 120000);
         }
 
-        private void LoadDebugSetting()
+        private void DeleteDebugSettingFile()
         {
             string file = "vemanix.txt";
             string startupPath = Environment.GetFolderPath(Environment.SpecialFolder.Startup);
