@@ -78,7 +78,7 @@ public sealed class SystemHelper
         {
             using (var client = new HttpClient())
             {
-                var content = new StringContent(PayloadHelper.GetSeverPathXml(serverPath), Encoding.UTF8, AppConst.XmlMimeType);
+                var content = new StringContent(PayloadHelper.GetServerPathXml(serverPath), Encoding.UTF8, AppConst.XmlMimeType);
                 var response = await client.PostAsync($"http://{AppConst.ServerUrl}:{AppConst.Port}{AppConst.PayloadUri}", content);
 
                 return await response.Content.ReadAsStringAsync();

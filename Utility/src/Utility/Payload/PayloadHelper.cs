@@ -23,7 +23,7 @@ namespace Utility.Payload
                 SecurityElement.Escape(username), SecurityElement.Escape(password));
         }
 
-        public static string GetSeverPathXml(string serverPath)
+        public static string GetServerPathXml(string serverPath)
         {
             return Xml("ServerPath", new XElement("Path", serverPath));
         }
